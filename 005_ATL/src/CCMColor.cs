@@ -1,0 +1,25 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+using Microsoft.VisualC;
+
+/// <summary>
+/// Size matches the native 8-byte object. Both members only forward to Module1.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size=8)]
+[NativeCppClass]
+[MiscellaneousBits(64)]
+[DebugInfoInPDB]
+internal struct CCMColor
+{
+  [SpecialName]
+  public static unsafe void cdh(CCMColor* a, CCMColor* b)
+  {
+    Module1.arl(a, b);
+  }
+
+  [SpecialName]
+  public static unsafe void cdi(CCMColor* a)
+  {
+    Module1.arm(a);
+  }
+}
