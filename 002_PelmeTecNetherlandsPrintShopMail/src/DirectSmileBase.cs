@@ -1,10 +1,7 @@
 using System.Net.Sockets;
 using System.Windows.Forms;
 
-using PluginBase;
-using PluginBase.Layers;
 using PelmeTec.Netherlands.ComponentModel;
-using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Dialogs;
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties;
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Resources.Languages;
 

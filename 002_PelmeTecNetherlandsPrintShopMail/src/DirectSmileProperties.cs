@@ -546,8 +546,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
         bool FloatEquals(float obj1, float obj2)
         {
-            // The tolerance is 10^3, 1000 units, not 10^-3.
-            return Math.Abs(obj1 - obj2) < Math.Pow(10, 3);
+            // The tolerance is 10^-3 points.
+            return Math.Abs(obj1 - obj2) < Math.Pow(10, -3);
         }
 
 

@@ -56,14 +56,14 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 				Fingerprint fp = base.Fingerprint;
 				// Text layers join the fingerprint so a change in the text alone yields a
 				// different fingerprint.
-				fp.AdditionalFingerprint = ((SoldaTroProperties) this.Properties).TextLayers.ToString ();
+				fp.AdditionalFingerprint = ((DirectSmileProperties) this.Properties).TextLayers.ToString ();
 				return fp;
 			}
 		}
 
 		internal bool isImageReady (QualityType quality) 
 		{
-			SoldaTroProperties backOfficeProperties = base.Properties as SoldaTroProperties;
+			DirectSmileProperties backOfficeProperties = base.Properties as DirectSmileProperties;
 
 			// Without a background size or any text layer there is nothing to render, so no key is
 			// requested.
@@ -95,7 +95,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 		/// <param name="e">PaintEventArgs</param>
 		private void drawForegroundImage (PaintEventArgs e) 
 		{
-			SoldaTroProperties properties = this.Properties as SoldaTroProperties;
+			DirectSmileProperties properties = this.Properties as DirectSmileProperties;
 
 			// If we're rendering, it's easy:
 			if (renderType == RenderType.Print) 

@@ -76,7 +76,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
         private static bool supportLibSaved = false;
 
         // The properties of this plugin...
-        private SoldaTroProperties properties = new SoldaTroProperties();
+        private DirectSmileProperties properties = new DirectSmileProperties();
 
         #region Components...
 
@@ -138,7 +138,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                         if (fi.Exists)
                             fi.Delete();
                         FileStream wkFile = fi.Create();
-                        byte[] wkByte = Resources.WelmeTro;
+                        byte[] wkByte = global::PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties.Resources.WelmeTro;
                         wkFile.Write(wkByte, 0, wkByte.Length);
                         wkFile.Close();
                         wkFile.Dispose();
@@ -445,7 +445,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                     this.properties.Port = element["Port"].InnerText;
                     this.properties.ImageSet = element["ImageSet"].InnerText;
                     string sntl = element["SnapFrameToLayout"].InnerText;
-                    this.properties.SnapFrameToLayout = (SoldaTroProperties.SnapToLayout)TypeDescriptor.GetConverter(this.properties.SnapFrameToLayout).ConvertFromString(sntl);
+                    this.properties.SnapFrameToLayout = (DirectSmileProperties.SnapToLayout)TypeDescriptor.GetConverter(this.properties.SnapFrameToLayout).ConvertFromString(sntl);
 
                     TextLayerCollection layers = new TextLayerCollection();
                     foreach (XmlNode layOut in element.GetElementsByTagName("Layer"))
@@ -546,13 +546,14 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
         private void properties_PropertyValueChanged(Object sender, Object oldValue, Object newValue, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Host or port changes invalidate pending preview requests because their keys begin
-            // with the host; image set or text changes only reset the status.
+            // with the host; image set or text changes ("TextLayers", or
+            // "TextLayer<i>.set_ExpressionText") only reset the status.
             if (e.PropertyName == "set_Host" || e.PropertyName == "set_Port")
             {
                 this.previewImageRequests.Clear();
                 this.SetStatus(Status.Idle);
             }
-            else if (e.PropertyName == "set_ImageSet" || e.PropertyName == "PersonalizedText")
+            else if (e.PropertyName == "set_ImageSet" || e.PropertyName == "TextLayers" || e.PropertyName.EndsWith(".set_ExpressionText"))
             {
                 this.SetStatus(Status.Idle);
             }
@@ -1012,7 +1013,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                 return null;
 
             // Calculate the transform...
-            SoldaTroProperties instance = this.Properties as SoldaTroProperties;
+            DirectSmileProperties instance = this.Properties as DirectSmileProperties;
             int bgWidth = instance.BackgroundImageSize.Width;
             int bgHeight = instance.BackgroundImageSize.Height;
             // Zero sizes would divide by zero in the scale factors, so no transform is produced.
@@ -1576,8 +1577,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
             Controls.Add(foreground);
             this.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 238);
             this.ForeColor = System.Drawing.Color.Black;
-            Icon_16x16 = Resources.SoldaTro_16x16;
-            Icon_64x64 = Resources.SoldaTro_64x64;
+            Icon_16x16 = global::PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties.Resources.DirectSmile_16x16;
+            Icon_64x64 = global::PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties.Resources.DirectSmile_64x64;
             Margin = new System.Windows.Forms.Padding(5, 4, 5, 4);
             Name = "SoldaTro";
             Size = new System.Drawing.Size(518, 292);

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using PelmeTec.Netherlands.ComponentModel;
-using PluginBase;
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties;
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Resources.Languages;
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net;

@@ -36,12 +36,12 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 
 			btnConnectionCancel.ToolTipText = GlobalizationTool.GetLocalizedString("ConnectionCancel");
 			btnConnectionCancel.ImageTransparentColor = Color.Magenta;
-			btnConnectionCancel.Image = Resources.ConnectionCancel;
+			btnConnectionCancel.Image = Properties.Resources.ConnectionCancel;
 			btnConnectionCancel.Click += new EventHandler(btnConnectionCancel_Click);
 
 			btnConnectionRefresh.ToolTipText = GlobalizationTool.GetLocalizedString("ConnectionRefresh");
 			btnConnectionRefresh.ImageTransparentColor = Color.Magenta;
-			btnConnectionRefresh.Image = Resources.ConnectionRefresh;
+			btnConnectionRefresh.Image = Properties.Resources.ConnectionRefresh;
 			btnConnectionRefresh.Click += new EventHandler(btnConnectionRefresh_Click);
 
             this.properties = properties;
@@ -475,7 +475,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
                 foreach (SubFolderElement subFolderElement in response.SubFolders) {
 					ListViewItem item = listView.Items.Add(subFolderElement.ToString());
 					item.Tag = subFolderElement;
-					Image image = Resources.SubFolder;
+					Image image = Properties.Resources.SubFolder;
 					if (subFolderElement.Xml.InnerText.Length > 0) {
 						try {
 							overlayThumbnail(image, subFolderElement.Xml.InnerText);
@@ -512,7 +512,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 					} else {
 						// Render Direct Smile logo
 						g = Graphics.FromImage(image);
-						g.DrawImage(Resources.DirectSmile_64x64, 14, 15);
+						g.DrawImage(Properties.Resources.DirectSmile_64x64, 14, 15);
 						g.Dispose();
 					}
 					imageList.Images.Add(image);

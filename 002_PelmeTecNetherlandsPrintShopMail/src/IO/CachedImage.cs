@@ -37,7 +37,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 				key += lutKey+"-";
 			}
 			// Any quality other than lo maps to "hi".
-			key += (int)quality == (int)(QualityType.lo) ? "lo" : "hi";
+			key += (int)quality == (int)(QualityType.Preview) ? "lo" : "hi";
 			return key;
 		}
 

@@ -1,5 +1,4 @@
 using PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Resources.Languages;
-using PluginBase;
 using System.Net.Sockets;
 using PelmeTec.Netherlands.ComponentModel;
 
