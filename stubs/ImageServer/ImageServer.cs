@@ -34,7 +34,8 @@ namespace ImageServer
         {
             this.setsFolder = Path.GetFullPath(setsFolder);
             listener = new TcpListener(IPAddress.Loopback, port);
-            discovery = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            listener.Start();
+            discovery = new UdpClient(new IPEndPoint(IPAddress.Loopback, Port));
         }
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
@@ -50,7 +51,6 @@ namespace ImageServer
 
         public void Start()
         {
-            listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
             new Thread(DiscoveryLoop) { IsBackground = true }.Start();
         }
