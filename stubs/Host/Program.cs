@@ -1,7 +1,10 @@
 // Stand-in of the host program (the start): it does the host's part and no more.
-// --print runs an imposition through MultiUp and prints it; see README for the options.
+// --print runs an imposition through MultiUp and prints it; without it the host's window opens.
+// See README for the options.
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
+using PelmeTec.Netherlands;
 
 namespace Host
 {
@@ -22,7 +25,15 @@ namespace Host
             }
             try
             {
-                return Imposition.Run(o, Console.Out);
+                GLOBALS.LanguageCode = o.Get("lang", GLOBALS.LanguageCode);
+                Session.Start(Records.Load(o.Get("data", null)));
+                Session.Records.Current = 1;
+                if (o.Has("print"))
+                    return Imposition.Run(o, Console.Out);
+                Application.EnableVisualStyles();
+                Session.Window = new HostWindow(Session.CreatePlugin(o.Get("plugin", null)));
+                Application.Run(Session.Window);
+                return 0;
             }
             catch (ArgumentException e)
             {

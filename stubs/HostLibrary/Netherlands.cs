@@ -23,7 +23,7 @@ namespace PelmeTec.Netherlands
         public static string LanguageCode = "en-US";
     }
 
-    public delegate object RequestEvaluateVariableHandler(string scope, string name);
+    public delegate object RequestEvaluateVariableHandler(string scope, string name, string expressionText);
     public delegate void RequestRegisterVariableHandler(bool register, string scope, string name, string expressionText, PrintShopMail60.Plugins.ExpressionDataType expectedType, bool isText);
     public delegate void RequestUpdateCurrentViewHandler();
     public delegate bool RequestParseExpressionHandler(string expressionText);
@@ -51,11 +51,11 @@ namespace PelmeTec.Netherlands
                 handler(register, scope, name, expressionText, expectedType, isText);
         }
 
-        /// <summary>The host's value of a registered variable, or null when nobody answers.</summary>
-        public static object EvaluateVariable(string scope, string name)
+        /// <summary>The host's value of the variable's expression for the current record, or null when nobody answers.</summary>
+        public static object EvaluateVariable(string scope, string name, string expressionText)
         {
             RequestEvaluateVariableHandler handler = RequestEvaluateVariable;
-            return handler == null ? null : handler(scope, name);
+            return handler == null ? null : handler(scope, name, expressionText);
         }
 
         public static void UpdateCurrentView()

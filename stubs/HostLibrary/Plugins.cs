@@ -54,6 +54,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins
     /// An expression of the host's scripting language; the host evaluates it for the current
     /// record when it is registered as the variable Scope.Name.
     /// </summary>
+    [TypeConverter(typeof(ExpressionConverter))]
     public class Expression
     {
         string expressionText = string.Empty;
@@ -80,7 +81,34 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins
         /// <summary>The host's value for the current record; the text itself when the host gives none.</summary>
         public object Result
         {
-            get { return Library_PSMailAPI.EvaluateVariable(Scope, Name) ?? ExpressionText; }
+            get { return Library_PSMailAPI.EvaluateVariable(Scope, Name, ExpressionText) ?? ExpressionText; }
+        }
+    }
+
+    /// <summary>Edits an expression in a property grid as its text.</summary>
+    public class ExpressionConverter : TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+        {
+            string text = value as string;
+            if (text == null)
+                return base.ConvertFrom(context, culture, value);
+            Expression expression = new Expression();
+            expression.ExpressionText = text;
+            return expression;
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
+        {
+            Expression expression = value as Expression;
+            if (expression != null && destinationType == typeof(string))
+                return expression.ExpressionText;
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 
