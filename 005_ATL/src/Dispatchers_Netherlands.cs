@@ -1,11 +1,5 @@
 using System;
 using System.Drawing.Drawing2D;
-using PSMailAPI;
-using PsmCommon;
-using PsmCommon.PublicAPI.Attributes;
-using PsmCommon.PublicAPI.Interfaces;
-using PsmPlugin.PSMailAPI.Interop;
-using PsmPlugin.PublicAPI;
 
 using System.Windows.Forms;
 /*===========================================================
@@ -66,7 +60,7 @@ internal unsafe partial class EventDispatcher_LibraryPSMailAPI
 / Properties classes dispatchers
 /
 /===========================================================*/
-internal unsafe class EventDispatcher_PropertiesBase
+internal unsafe partial class EventDispatcher_PropertiesBase
 {
     protected IPropertiesBaseCallbackHandler* m_pCallbackHandler;
     /// <summary>

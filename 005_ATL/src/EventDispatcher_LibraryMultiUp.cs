@@ -1,6 +1,5 @@
 using MultiUp;
 using System.Windows.Forms;
-using PSMail_color;
 
 
 internal partial class EventDispatcher_LibraryMultiUp

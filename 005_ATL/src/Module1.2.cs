@@ -680,14 +680,14 @@ internal unsafe partial class Module1
     /// The integer is cast to MetricUnit without a range check, so any value is stored.
     /// </summary>
     internal static void SetMetricUnit (int value)
-        => (GLOBALS.MetricUnit = (MetricUnit)value);
+        => GLOBALS.MetricUnit = (MetricUnit)value;
 
     /// <summary>
     /// The native string is copied into a new managed string. The caller keeps ownership of its
     /// buffer.
     /// </summary>
     unsafe internal static void SetLanguageCode (bt* strLanguageCode)
-        => (GLOBALS.LanguageCode = new string(cbr((bl*)strLanguageCode)));
+        => GLOBALS.LanguageCode = new string(cbr((bl*)strLanguageCode));
 
     unsafe internal static void CLibraryPSMailAPIWrapperDestroy (CLibraryPSMailAPI_wrapper* a)
     {

@@ -348,11 +348,6 @@ internal partial class Module1
         propertyGridEx.Refresh();
     }
 
-    internal static void RefreshPropertyGrid()
-    {
-        PropertyGridEx.RefreshPropertyGrid();
-    }
-
     internal unsafe static int ProcessTab(CPropertyGridEx* a, int bShiftDown)
     {
         bool flag = bShiftDown != 0;

@@ -996,7 +996,7 @@ internal unsafe static CCMColor_wrapper *GetColorWrapper (CCMColor *a)
 
 internal unsafe static void *DeleteColorWrapper (CCMColor_wrapper* a, uint b)
 {
-  atc(a);
+  CCMColorWrapperDestroy(a);
   if ((b & 1) != 0) {
     delete((void*)a);
   }

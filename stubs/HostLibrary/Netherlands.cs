@@ -95,6 +95,34 @@ namespace PelmeTec.Netherlands.ComponentModel
         event PropertyValueChangedEventHandler PropertyValueChanged;
     }
 
+    /// <summary>Offers the descriptions that the host sets as a property's standard values.</summary>
+    public class DescriptionConverter<T> : StringConverter
+    {
+        public static string[] Descriptions { get; set; }
+
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return Descriptions != null;
+        }
+
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            return new StandardValuesCollection(Descriptions ?? new string[0]);
+        }
+    }
+
+    public class LayoutSizeDescriptionConverter : DescriptionConverter<LayoutSizeDescriptionConverter>
+    {
+    }
+
+    public class PageSizeDescriptionConverter : DescriptionConverter<PageSizeDescriptionConverter>
+    {
+    }
+
+    public class PaperTrayNameConverter : DescriptionConverter<PaperTrayNameConverter>
+    {
+    }
+
     [AttributeUsage(AttributeTargets.Property)]
     public class PropertyOrderAttribute : Attribute
     {
@@ -170,7 +198,47 @@ namespace PelmeTec.Netherlands.Drawing
     {
     }
 
+    /// <summary>A colour: red, green, blue and alpha from 0 to 1.</summary>
     public class CMColor
+    {
+        public CMColor(double red, double green, double blue, double alpha)
+        {
+            Red = red;
+            Green = green;
+            Blue = blue;
+            Alpha = alpha;
+        }
+
+        public double Red { get; private set; }
+        public double Green { get; private set; }
+        public double Blue { get; private set; }
+        public double Alpha { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            CMColor other = obj as CMColor;
+            return other != null && Red == other.Red && Green == other.Green && Blue == other.Blue && Alpha == other.Alpha;
+        }
+
+        public override int GetHashCode()
+        {
+            return Red.GetHashCode() ^ Green.GetHashCode() ^ Blue.GetHashCode() ^ Alpha.GetHashCode();
+        }
+    }
+
+    public class ColorSpace
+    {
+    }
+
+    public class ICCProfile
+    {
+    }
+
+    public class Seperation
+    {
+    }
+
+    public class TiffEps
     {
     }
 

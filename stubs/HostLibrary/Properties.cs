@@ -45,6 +45,11 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Properties
 
     public class LayoutProperties : PropertiesBase
     {
+        public LayoutProperties()
+            : this(0, 0)
+        {
+        }
+
         public LayoutProperties(double width, double height)
         {
             LayoutSize = new Dimensions(width, height);
@@ -52,6 +57,14 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Properties
 
         public Dimensions LayoutSize { get; set; }
         public bool FitToObjectSize { get; set; }
+    }
+
+    public class DataFieldProperties : PropertiesBase
+    {
+    }
+
+    public class RegionalSettingsProperties : PropertiesBase
+    {
     }
 }
 
@@ -138,5 +151,19 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.Properties
             if (handler != null)
                 handler(this, refreshLayout);
         }
+    }
+
+    public class ImageObjectProperties : PluginPropertiesBase
+    {
+    }
+
+    public class PDFPageProperties : PluginPropertiesBase
+    {
+    }
+
+    public class VariableTextProperties : PluginPropertiesBase
+    {
+        /// <summary>Whether variable text may be laid out vertically; a host-wide setting.</summary>
+        public static bool CanUseVerticalLayout { get; set; }
     }
 }

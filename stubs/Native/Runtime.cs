@@ -1,0 +1,221 @@
+// Stand-in of the C runtime's managed start-up and at-exit code that a mixed-mode assembly carries
+// (<CrtImplementationDetails>, here namespace h): the appdomain state fields, the at-exit lists and
+// the helpers that Module1's start-up code calls. Plain: the at-exit lists hold function pointers
+// and are run in reverse order of registration.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using h;
+
+namespace h
+{
+  internal enum __enative_startup_state
+  {
+    __uninitialized,
+    __initializing,
+    __initialized
+  }
+
+  internal class Progress
+  {
+    internal enum State
+    {
+      NotStarted,
+      Started,
+      Finished
+    }
+  }
+
+  /// <summary>Names this module.</summary>
+  internal class ThisModule
+  {
+  }
+
+  /// <summary>LanguageSupport: gcroot&lt;String^&gt; ErrorMessage @0.</summary>
+  [StructLayout(LayoutKind.Sequential, Size=8)]
+  internal struct LanguageSupport
+  {
+  }
+
+  /// <summary>The exception a module that failed to load throws.</summary>
+  internal class ModuleLoadException : Exception
+  {
+    internal ModuleLoadException(string message, Exception inner)
+      : base(message, inner)
+    {
+    }
+  }
+}
+
+internal unsafe partial class Module1
+{
+  internal static uint __native_dllmain_reason = uint.MaxValue;
+  internal static uint __native_vcclrit_reason = uint.MaxValue;
+  internal static __enative_startup_state __native_startup_state;
+
+  // CurrentDomain: Initialized, Uninitialized, IsDefaultDomain and the four progress states.
+  internal static int agb;
+  internal static int afr;
+  internal static bool afw;
+  internal static Progress.State age;
+  internal static Progress.State afz;
+  internal static Progress.State agh;
+  internal static Progress.State afu;
+
+  // DefaultDomain: InitializedPerProcess, InitializedNative, Entered, InitializedNativeFromCCTOR.
+  internal static bool agj;
+  internal static bool agl;
+  internal static bool agk;
+  internal static bool agu;
+
+  // AllDomains: Count.
+  internal static int agm;
+
+  // The process's at-exit list: begin, end and size (in entries).
+  internal static delegate*<void>* ahb;
+  internal static delegate*<void>* ahc;
+  internal static uint aha;
+
+  // The appdomain's at-exit list.
+  internal static delegate*<void>* __onexitbegin_app_domain;
+  internal static delegate*<void>* __onexitend_app_domain;
+  internal static uint __exit_list_size_app_domain;
+
+  static object atExitLock;
+  static readonly List<EventHandler> uninitializers = new List<EventHandler>();
+
+  /// <summary>DefaultDomain::HasPerProcess: whether there are per-process initialisers (none here).</summary>
+  internal static bool bzv()
+  {
+    return false;
+  }
+
+  /// <summary>DefaultDomain::HasNative: whether there is native code to initialise (none here).</summary>
+  internal static bool bzw()
+  {
+    return false;
+  }
+
+  /// <summary>DefaultDomain::Initialize: the default domain is this one.</summary>
+  internal static void bzz()
+  {
+    agk = true;
+  }
+
+  /// <summary>LanguageSupport::_Initialize: marks the domain initialised and registers its unload.</summary>
+  internal static void can(LanguageSupport* a)
+  {
+    afw = AppDomain.CurrentDomain.IsDefaultAppDomain();
+    if (afw)
+      InitializeDefaultAppDomain(a);
+    _initatexit_app_domain();
+    InitializeUnloadEvents(a);
+    agb = 1;
+  }
+
+  /// <summary>LanguageSupport::UninitializeDefaultDomain.</summary>
+  internal static void caq()
+  {
+    UninitializeDefaultDomain(null);
+  }
+
+  internal static void cba()
+  {
+    atExitLock = new object();
+  }
+
+  internal static bool cbb()
+  {
+    return atExitLock != null;
+  }
+
+  /// <summary>Handle&lt;Object^&gt;::Set: a handle to the value in word 0 (freed first if set).</summary>
+  internal static void cbn(mm* a, object value)
+  {
+    if (*(int*)a != 0)
+      GCHandle.FromIntPtr(new IntPtr(*(int*)a)).Free();
+    *(int*)a = value == null ? 0 : (int)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+  }
+
+  internal static void cda(string message, Exception inner)
+  {
+    throw new ModuleLoadException(message, inner);
+  }
+
+  internal static void cdc(Exception inner, Exception nested)
+  {
+    throw new ModuleLoadException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", nested ?? inner);
+  }
+
+  /// <summary>RegisterModuleUninitializer: the handler runs when the domain unloads or the process exits.</summary>
+  internal static void cdd(EventHandler handler)
+  {
+    lock (uninitializers)
+      uninitializers.Add(handler);
+    AppDomain.CurrentDomain.DomainUnload += handler;
+    AppDomain.CurrentDomain.ProcessExit += handler;
+  }
+
+  /// <summary>The appdomain exit callback that RegisterAppDomainExitCallback registers.</summary>
+  internal static void cbf()
+  {
+  }
+
+  static void RunAtExit(ref delegate*<void>* begin, ref delegate*<void>* end)
+  {
+    if (begin == null)
+      return;
+    delegate*<void>* first = (delegate*<void>*)_decode_pointer(begin);
+    delegate*<void>* last = (delegate*<void>*)_decode_pointer(end);
+    while (--last >= first)
+    {
+      delegate*<void> function = *last;
+      if (function != null)
+      {
+        *last = null;
+        function();
+      }
+    }
+    end = begin;
+  }
+
+  internal static void _app_exit_callback()
+  {
+    RunAtExit(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+  }
+
+  internal static void _exit_callback()
+  {
+    RunAtExit(ref ahb, ref ahc);
+  }
+
+  internal static void _cexit()
+  {
+    _exit_callback();
+  }
+
+  /// <summary>Pointer encoding: the stand-in stores pointers as they are.</summary>
+  internal static void* _encode_pointer(void* pointer)
+  {
+    return pointer;
+  }
+
+  internal static void* _decode_pointer(void* pointer)
+  {
+    return pointer;
+  }
+
+  /// <summary>Adds a function to the appdomain's at-exit list; 0 when it is full or missing.</summary>
+  internal static int _atexit_m_appdomain(delegate*<void> function)
+  {
+    if (__onexitbegin_app_domain == null)
+      return 0;
+    delegate*<void>* end = (delegate*<void>*)_decode_pointer(__onexitend_app_domain);
+    delegate*<void>* begin = (delegate*<void>*)_decode_pointer(__onexitbegin_app_domain);
+    if (end - begin >= __exit_list_size_app_domain)
+      return 0;
+    *end = function;
+    __onexitend_app_domain = (delegate*<void>*)_encode_pointer(end + 1);
+    return 1;
+  }
+}
