@@ -17,28 +17,28 @@ internal partial class EventDispatcher_LibraryMultiUp
     {
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnFireProgress == null)
             return true;
-        return m_pCallbackHandler->OnFireProgress(m_pCallbackHandler, current, max) != 0;
+        return ((delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)m_pCallbackHandler->OnFireProgress)(m_pCallbackHandler, current, max) != 0;
     }
 
     unsafe bool CALLBACK_OnLayoutIsSkipped(int layoutNo, int recNo)
     {
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnLayoutIsSkipped == null)
             return false;
-        return m_pCallbackHandler->OnLayoutIsSkipped(m_pCallbackHandler, layoutNo, recNo) != 0;
+        return ((delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)m_pCallbackHandler->OnLayoutIsSkipped)(m_pCallbackHandler, layoutNo, recNo) != 0;
     }
 
     unsafe bool CALLBACK_OnLayoutIsBlank(int layoutNo, int recNo)
     {
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnLayoutIsBlank == null)
             return false;
-        return m_pCallbackHandler->OnLayoutIsBlank(m_pCallbackHandler, layoutNo, recNo) != 0;
+        return ((delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)m_pCallbackHandler->OnLayoutIsBlank)(m_pCallbackHandler, layoutNo, recNo) != 0;
     }
 
     unsafe int CALLBACK_OnGetNumberOfLayoutCopies(int layoutNo, int recNo)
     {
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnGetNumberOfLayoutCopies == null)
             return 1;
-        return m_pCallbackHandler->OnGetNumberOfLayoutCopies(m_pCallbackHandler, layoutNo, recNo);
+        return ((delegate*<ILibraryMultiUpCallbackHandler*, int, int, int>)m_pCallbackHandler->OnGetNumberOfLayoutCopies)(m_pCallbackHandler, layoutNo, recNo);
     }
 }
 
@@ -50,7 +50,7 @@ internal unsafe partial class EventDispatcher_LibraryPSMailAPI
             return null;
         fixed (char* pScope = scope, pName = name, pExpression = expressionText)
         {
-            char* result = m_pCallbackHandler->OnRequestEvaluateVariable(m_pCallbackHandler, pScope, pName, pExpression);
+            char* result = ((delegate*<ILibraryPSMailAPICallbackHandler*, char*, char*, char*, char*>)m_pCallbackHandler->OnRequestEvaluateVariable)(m_pCallbackHandler, pScope, pName, pExpression);
             return result == null ? null : new string(result);
         }
     }
@@ -60,13 +60,13 @@ internal unsafe partial class EventDispatcher_LibraryPSMailAPI
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnRequestRegisterVariable == null)
             return;
         fixed (char* pScope = scope, pName = name, pExpression = expressionText)
-            m_pCallbackHandler->OnRequestRegisterVariable(m_pCallbackHandler, register ? (byte)1 : (byte)0, pScope, pName, pExpression, (int)expectedType, isText ? (byte)1 : (byte)0);
+            ((delegate*<ILibraryPSMailAPICallbackHandler*, byte, char*, char*, char*, int, byte, void>)m_pCallbackHandler->OnRequestRegisterVariable)(m_pCallbackHandler, register ? (byte)1 : (byte)0, pScope, pName, pExpression, (int)expectedType, isText ? (byte)1 : (byte)0);
     }
 
     void CALLBACK_OnRequestUpdateCurrentView()
     {
         if (m_pCallbackHandler != null && m_pCallbackHandler->OnRequestUpdateCurrentView != null)
-            m_pCallbackHandler->OnRequestUpdateCurrentView(m_pCallbackHandler);
+            ((delegate*<ILibraryPSMailAPICallbackHandler*, void>)m_pCallbackHandler->OnRequestUpdateCurrentView)(m_pCallbackHandler);
     }
 
     bool CALLBACK_OnRequestParseExpression(string expressionText)
@@ -74,7 +74,7 @@ internal unsafe partial class EventDispatcher_LibraryPSMailAPI
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnRequestParseExpression == null)
             return true;
         fixed (char* pExpression = expressionText)
-            return m_pCallbackHandler->OnRequestParseExpression(m_pCallbackHandler, pExpression) != 0;
+            return ((delegate*<ILibraryPSMailAPICallbackHandler*, char*, byte>)m_pCallbackHandler->OnRequestParseExpression)(m_pCallbackHandler, pExpression) != 0;
     }
 }
 
@@ -86,7 +86,7 @@ internal unsafe partial class EventDispatcher_PropertiesBase
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnPropertyValueChanging == null)
             return;
         fixed (char* pName = e.PropertyName, pOld = oldValue == null ? null : oldValue.ToString(), pNew = newValue == null ? null : newValue.ToString())
-            if (m_pCallbackHandler->OnPropertyValueChanging(m_pCallbackHandler, pName, pOld, pNew) == 0)
+            if (((delegate*<IPropertiesBaseCallbackHandler*, char*, char*, char*, byte>)m_pCallbackHandler->OnPropertyValueChanging)(m_pCallbackHandler, pName, pOld, pNew) == 0)
                 e.Cancel = true;
     }
 
@@ -95,6 +95,6 @@ internal unsafe partial class EventDispatcher_PropertiesBase
         if (m_pCallbackHandler == null || m_pCallbackHandler->OnPropertyValueChanged == null)
             return;
         fixed (char* pName = e.PropertyName, pOld = oldValue == null ? null : oldValue.ToString(), pNew = newValue == null ? null : newValue.ToString())
-            m_pCallbackHandler->OnPropertyValueChanged(m_pCallbackHandler, pName, pOld, pNew);
+            ((delegate*<IPropertiesBaseCallbackHandler*, char*, char*, char*, void>)m_pCallbackHandler->OnPropertyValueChanged)(m_pCallbackHandler, pName, pOld, pNew);
     }
 }

@@ -14,8 +14,22 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Properties
         public event PropertyValueChangingEventHandler PropertyValueChanging;
         public event PropertyValueChangedEventHandler PropertyValueChanged;
 
-        /// <summary>The object's name in the document, the scope of its variables.</summary>
-        public string __Name { get; set; }
+        string name;
+
+        /// <summary>The object's name in the document, the scope of its variables; a rename can be vetoed.</summary>
+        public string __Name
+        {
+            get { return name; }
+            set
+            {
+                string oldValue = name;
+                if (oldValue == value || !Fire_PropertyValueChanging("set___Name", oldValue, value))
+                    return;
+                name = value;
+                Fire_PropertyValueChanged("set___Name", oldValue, value);
+            }
+        }
+
         public string Identifier { get; set; }
 
         public virtual void CloneFrom(PropertiesBase source)

@@ -1,17 +1,22 @@
 // Stand-in of the native host's callback-handler interfaces. The host implements them; here each
-// is a plain native table of function pointers that the host (or a test) fills. Every function gets
-// the handler itself first, as a C++ method gets `this`. Strings are UTF-16 and null-terminated;
-// bool results are bytes (0 = false). A handler of a derived interface starts with its base's table.
+// is a plain native table of function pointers (void*) that the host (or a test) fills; the
+// comment on each gives its signature. Every function gets the handler itself first, as a C++
+// method gets `this`. Strings are UTF-16 and null-terminated; bool results are bytes (0 = false).
+// A handler of a derived interface starts with its base's table.
 using System.Runtime.InteropServices;
 
 /// <summary>Answers the imposition engine's questions and hears its progress.</summary>
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct ILibraryMultiUpCallbackHandler
 {
-  public delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte> OnFireProgress;
-  public delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte> OnLayoutIsSkipped;
-  public delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte> OnLayoutIsBlank;
-  public delegate*<ILibraryMultiUpCallbackHandler*, int, int, int> OnGetNumberOfLayoutCopies;
+  /// <summary>delegate*&lt;ILibraryMultiUpCallbackHandler*, int, int, byte&gt;</summary>
+  public void* OnFireProgress;
+  /// <summary>delegate*&lt;ILibraryMultiUpCallbackHandler*, int, int, byte&gt;</summary>
+  public void* OnLayoutIsSkipped;
+  /// <summary>delegate*&lt;ILibraryMultiUpCallbackHandler*, int, int, byte&gt;</summary>
+  public void* OnLayoutIsBlank;
+  /// <summary>delegate*&lt;ILibraryMultiUpCallbackHandler*, int, int, int&gt;</summary>
+  public void* OnGetNumberOfLayoutCopies;
 }
 
 /// <summary>
@@ -23,10 +28,14 @@ internal unsafe struct ILibraryMultiUpCallbackHandler
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct ILibraryPSMailAPICallbackHandler
 {
-  public delegate*<ILibraryPSMailAPICallbackHandler*, char*, char*, char*, char*> OnRequestEvaluateVariable;
-  public delegate*<ILibraryPSMailAPICallbackHandler*, byte, char*, char*, char*, int, byte, void> OnRequestRegisterVariable;
-  public delegate*<ILibraryPSMailAPICallbackHandler*, void> OnRequestUpdateCurrentView;
-  public delegate*<ILibraryPSMailAPICallbackHandler*, char*, byte> OnRequestParseExpression;
+  /// <summary>delegate*&lt;ILibraryPSMailAPICallbackHandler*, char*, char*, char*, char*&gt;</summary>
+  public void* OnRequestEvaluateVariable;
+  /// <summary>delegate*&lt;ILibraryPSMailAPICallbackHandler*, byte, char*, char*, char*, int, byte, void&gt;</summary>
+  public void* OnRequestRegisterVariable;
+  /// <summary>delegate*&lt;ILibraryPSMailAPICallbackHandler*, void&gt;</summary>
+  public void* OnRequestUpdateCurrentView;
+  /// <summary>delegate*&lt;ILibraryPSMailAPICallbackHandler*, char*, byte&gt;</summary>
+  public void* OnRequestParseExpression;
 }
 
 /// <summary>
@@ -36,8 +45,10 @@ internal unsafe struct ILibraryPSMailAPICallbackHandler
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct IPropertiesBaseCallbackHandler
 {
-  public delegate*<IPropertiesBaseCallbackHandler*, char*, char*, char*, byte> OnPropertyValueChanging;
-  public delegate*<IPropertiesBaseCallbackHandler*, char*, char*, char*, void> OnPropertyValueChanged;
+  /// <summary>delegate*&lt;IPropertiesBaseCallbackHandler*, char*, char*, char*, byte&gt;</summary>
+  public void* OnPropertyValueChanging;
+  /// <summary>delegate*&lt;IPropertiesBaseCallbackHandler*, char*, char*, char*, void&gt;</summary>
+  public void* OnPropertyValueChanged;
 }
 
 [StructLayout(LayoutKind.Sequential)]

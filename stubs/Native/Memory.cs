@@ -11,10 +11,14 @@ internal unsafe partial class Module1
   const long HeapSize = 256L << 20;
   const int BlockHeader = 16;
 
-  static readonly object heapLock = new object();
-  static byte* heap;
-  static long heapUsed;
-  static readonly Dictionary<int, Stack<IntPtr>> freeBlocks = new Dictionary<int, Stack<IntPtr>>();
+  /// <summary>The heap's state, apart from Module1's other statics so that it exists before they are initialised.</summary>
+  static class Heap
+  {
+    internal static readonly object Lock = new object();
+    internal static byte* Start;
+    internal static long Used;
+    internal static readonly Dictionary<int, Stack<IntPtr>> FreeBlocks = new Dictionary<int, Stack<IntPtr>>();
+  }
 
   [DllImport("libc", SetLastError = true)]
   static extern IntPtr mmap(IntPtr addr, UIntPtr length, int prot, int flags, int fd, IntPtr offset);
@@ -26,7 +30,7 @@ internal unsafe partial class Module1
     IntPtr block = mmap(new IntPtr(0x10000000), new UIntPtr((ulong)HeapSize), PROT_READ_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_NORESERVE, -1, IntPtr.Zero);
     if (block == new IntPtr(-1) || block.ToInt64() + HeapSize > int.MaxValue)
       throw new OutOfMemoryException("No memory below 2 GiB for the bridge's heap.");
-    heap = (byte*)block;
+    Heap.Start = (byte*)block;
   }
 
   /// <summary>::operator new(size_t): a zero-filled block below 2 GiB.</summary>
@@ -36,21 +40,21 @@ internal unsafe partial class Module1
     while (sizeClass < (long)size + BlockHeader)
       sizeClass <<= 1;
     byte* block;
-    lock (heapLock)
+    lock (Heap.Lock)
     {
-      if (heap == null)
+      if (Heap.Start == null)
         MapHeap();
       Stack<IntPtr> reusable;
-      if (freeBlocks.TryGetValue(sizeClass, out reusable) && reusable.Count > 0)
+      if (Heap.FreeBlocks.TryGetValue(sizeClass, out reusable) && reusable.Count > 0)
       {
         block = (byte*)reusable.Pop();
       }
       else
       {
-        if (heapUsed + sizeClass > HeapSize)
+        if (Heap.Used + sizeClass > HeapSize)
           throw new OutOfMemoryException();
-        block = heap + heapUsed;
-        heapUsed += sizeClass;
+        block = Heap.Start + Heap.Used;
+        Heap.Used += sizeClass;
       }
     }
     for (int i = 0; i < sizeClass; i++)
@@ -66,11 +70,11 @@ internal unsafe partial class Module1
       return;
     byte* block = (byte*)p - BlockHeader;
     int sizeClass = *(int*)block;
-    lock (heapLock)
+    lock (Heap.Lock)
     {
       Stack<IntPtr> reusable;
-      if (!freeBlocks.TryGetValue(sizeClass, out reusable))
-        freeBlocks[sizeClass] = reusable = new Stack<IntPtr>();
+      if (!Heap.FreeBlocks.TryGetValue(sizeClass, out reusable))
+        Heap.FreeBlocks[sizeClass] = reusable = new Stack<IntPtr>();
       reusable.Push((IntPtr)block);
     }
   }
