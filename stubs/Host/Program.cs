@@ -25,14 +25,14 @@ namespace Host
             }
             try
             {
-                GLOBALS.LanguageCode = o.Get("lang", GLOBALS.LanguageCode);
-                Session.Start(Records.Load(o.Get("data", null)));
+                Session.Start(Records.Load(o.Get("data", null)), o.Get("lang", GLOBALS.LanguageCode));
                 Session.Records.Current = 1;
                 if (o.Has("print"))
-                    return Imposition.Run(o, Console.Out);
+                    return Print(o, Console.Out);
                 Application.EnableVisualStyles();
-                Session.Window = new HostWindow(Session.CreatePlugin(o.Get("plugin", null)));
-                Application.Run(Session.Window);
+                HostWindow window = new HostWindow(Session.CreatePlugin(o.Get("plugin", null)));
+                Session.ViewUpdateRequested += window.UpdateView;
+                Application.Run(window);
                 return 0;
             }
             catch (ArgumentException e)
@@ -40,6 +40,20 @@ namespace Host
                 Console.Error.WriteLine(e.Message);
                 return 1;
             }
+        }
+
+        /// <summary>The print run: the imposition, then (with a folder) verification and the PNG pages.</summary>
+        internal static int Print(Options o, System.IO.TextWriter output)
+        {
+            int result = Imposition.Run(o, output);
+            string folder = o.Get("print", null);
+            if (result != 0 || folder == null)
+                return result;
+            PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.SoldaTro plugin = Session.CreatePlugin(o.Get("plugin", null));
+            if (!Printer.Verify(plugin, output))
+                return 1;
+            string[] grid = o.Get("grid", "1x1").Split('x');
+            return Printer.Print(plugin, int.Parse(grid[0]), int.Parse(grid[1]), folder, output);
         }
     }
 
