@@ -121,14 +121,20 @@ namespace Tests
             list.Items.Cast<ListViewItem>().First(i => i.Text == text).Selected = true;
         }
 
-        [Fact]
-        public void EditDialogBrowsesTheSetsAndStoresTheChosenOne()
+        EditForm Dialog(DirectSmileProperties properties)
         {
-            DirectSmileProperties properties = new DirectSmileProperties();
             properties.Host = "127.0.0.1";
             properties.Port = server.Port.ToString();
             EditForm form = new EditForm(properties);
             form.Show();
+            return form;
+        }
+
+        [Fact]
+        public void EditDialogBrowsesTheSetsAndStoresTheChosenOne()
+        {
+            DirectSmileProperties properties = new DirectSmileProperties();
+            EditForm form = Dialog(properties);
             ListView list = Get<ListView>(form, "listView");
 
             Assert.True(Pump(() => list.Items.Count == 2));
@@ -154,10 +160,7 @@ namespace Tests
         public void EditDialogRefusesAnInvalidPort()
         {
             DirectSmileProperties properties = new DirectSmileProperties();
-            properties.Host = "127.0.0.1";
-            properties.Port = server.Port.ToString();
-            EditForm form = new EditForm(properties);
-            form.Show();
+            EditForm form = Dialog(properties);
             ToolStripTextBox port = Get<ToolStripTextBox>(form, "textPort");
             ErrorProvider errors = Get<ErrorProvider>(form, "errorProvider1");
 

@@ -321,7 +321,7 @@ namespace ImageServer
                     set.Background.Dispose();
                 }
             }
-            WriteXml(stream, DSConnection.FrameType.Xml, counts.Replace("/>", "><Error ID=\"0\" Message=\"OK\" /></PartnerResponse>"));
+            WriteXml(stream, DSConnection.FrameType.Xml, counts);
         }
 
         /// <summary>The background with each layer's text (texts separated by \#), as JPEG with its dpi.</summary>

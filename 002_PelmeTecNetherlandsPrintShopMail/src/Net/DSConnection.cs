@@ -324,34 +324,30 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net
 
         internal SetInfoResponse SendSetInfoRequest(SetInfoRequest request)
         {
-            XmlDocument xml = new XmlDocument();
-            XmlElement root = xml.CreateElement("SetInfoRequest");
-            root.SetAttribute("Path", request.Path);
-            xml.AppendChild(root);
-
-            return new SetInfoResponse(this.Request(FrameType.SetInfoRequest, xml.OuterXml, FrameType.SetInfoResponse,
+            return new SetInfoResponse(this.Request(FrameType.SetInfoRequest, "Path", request.Path, FrameType.SetInfoResponse,
                 CONSTANTS.DSConnectionSettings.TimeoutForSetInfoRequest));
         }
 
         internal TemplateResponse SendTemplateRequest(TemplateRequest request)
         {
-            XmlDocument xml = new XmlDocument();
-            XmlElement root = xml.CreateElement("TemplateRequest");
-            root.SetAttribute("Root", request.Root);
-            xml.AppendChild(root);
-
-            return new TemplateResponse(this.Request(FrameType.TemplateRequest, xml.OuterXml, FrameType.TemplateResponse,
+            return new TemplateResponse(this.Request(FrameType.TemplateRequest, "Root", request.Root, FrameType.TemplateResponse,
                 CONSTANTS.DSConnectionSettings.TimeoutForTemplateRequest));
         }
 
         /// <summary>
         /// Sends a request and waits for its reply; a message from the server ends the wait as an error...
         /// </summary>
-        private string Request(FrameType type, string xml, FrameType replyType, int timeoutSeconds)
+        private string Request(FrameType type, string attribute, string value, FrameType replyType, int timeoutSeconds)
         {
+            // The request is one element named as its type, such as <SetInfoRequest Path="..."/>...
+            XmlDocument xml = new XmlDocument();
+            XmlElement root = xml.CreateElement(type.ToString());
+            root.SetAttribute(attribute, value);
+            xml.AppendChild(root);
+
             lock (this.packets)
                 this.replies.Clear();
-            this.Send(type, xml);
+            this.Send(type, xml.OuterXml);
 
             DateTime timeOut = DateTime.Now.AddSeconds(timeoutSeconds);
             lock (this.packets)
