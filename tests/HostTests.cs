@@ -58,6 +58,9 @@ namespace Tests
                 Session.Records.Current = 2;
                 Assert.Equal(@"Hi\#Grace", ((DirectSmileProperties)plugin.Properties).TextLayers.ToString());
                 Assert.Equal("Name", Session.Records.Variables["SoldaTro1.TextLayer1"]);
+                System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Expression));
+                Assert.Equal("City", ((Expression)converter.ConvertFromString("City")).ExpressionText);
+                Assert.Throws<FormatException>(() => converter.ConvertFromString("Town"));
                 ((DirectSmileProperties)plugin.Properties).ImageSet = @"\Sets\Cards\Thanks.set";
             }
             finally

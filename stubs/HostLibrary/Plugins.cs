@@ -85,7 +85,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins
         }
     }
 
-    /// <summary>Edits an expression in a property grid as its text.</summary>
+    /// <summary>Edits an expression in a property grid as its text, which the host must accept.</summary>
     public class ExpressionConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -98,6 +98,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins
             string text = value as string;
             if (text == null)
                 return base.ConvertFrom(context, culture, value);
+            if (!Library_PSMailAPI.ParseExpression(text))
+                throw new FormatException("Not a valid expression: " + text);
             Expression expression = new Expression();
             expression.ExpressionText = text;
             return expression;
