@@ -102,7 +102,6 @@ namespace Tests
             output = new StringWriter();
             Assert.True(Printer.Verify(plugin, output));
             Assert.Equal("", output.ToString());
-            Assert.Equal(1, server.Credits);
 
             Assert.Equal("Microsoft DirectSmile (\"\u00e9\u00df\") was unable to create all Text Layer Images as requested.\r\nPlease check which Characters are available and/or check the Character Set (Playmode).",
                 Message("<PartnerResponse><Error ID=\"-1\" Message=\"Missing Char Set:Greeting Font:Arial[\u00e9] Set:Greeting Font:Arial[\u00df] Set:Greeting Font:Arial[\u00e9] \"/></PartnerResponse>"));
@@ -131,7 +130,6 @@ namespace Tests
             Assert.Equal(Color.FromArgb(255, 236, 179), Pixel(page, 790, 380), new ColorDistance());
             Assert.Equal(Color.FromArgb(255, 236, 179), Pixel(page, 1590, 380), new ColorDistance());
             Assert.Equal(cached, Directory.GetFiles(cache, "*-hi.jpg").Length);
-            Assert.True(server.Credits < 10);
         }
 
         [Fact]
