@@ -28,8 +28,9 @@ namespace Host
         }
 
         /// <summary>Prints every page of the last imposition into folder as page-&lt;n&gt;.png; 0 when all pages print.</summary>
-        internal static int Print(SoldaTro plugin, int horizontal, int vertical, string folder, TextWriter output)
+        internal static int Print(SoldaTro plugin, string folder, TextWriter output)
         {
+            int horizontal = Engine.HorizontalRepetition, vertical = Engine.VerticalRepetition;
             Directory.CreateDirectory(folder);
             float dpi;
             using (Graphics screen = plugin.CreateGraphics())

@@ -52,8 +52,7 @@ namespace Host
             PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.SoldaTro plugin = Session.CreatePlugin(o.Get("plugin", null));
             if (!Printer.Verify(plugin, output))
                 return 1;
-            string[] grid = o.Get("grid", "1x1").Split('x');
-            return Printer.Print(plugin, int.Parse(grid[0]), int.Parse(grid[1]), folder, output);
+            return Printer.Print(plugin, folder, output);
         }
     }
 

@@ -41,10 +41,15 @@ namespace Host
                 variables.Remove(scope + "." + name);
         }
 
+        static bool IsLiteral(string text)
+        {
+            return text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\"");
+        }
+
         internal string Evaluate(string expressionText)
         {
             string text = expressionText.Trim();
-            if (text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\""))
+            if (IsLiteral(text))
                 return text.Substring(1, text.Length - 2);
             int field = fields.IndexOf(text);
             if (field >= 0 && Current >= 1 && Current <= rows.Count)
@@ -55,7 +60,7 @@ namespace Host
         internal bool Parse(string expressionText)
         {
             string text = expressionText.Trim();
-            return (text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\"")) || fields.Contains(text);
+            return IsLiteral(text) || fields.Contains(text);
         }
     }
 }

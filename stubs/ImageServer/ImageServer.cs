@@ -283,6 +283,7 @@ namespace ImageServer
             }
             if (request.GetAttribute("Preflight") != "On")
             {
+                ImageSet first = null;
                 foreach (XmlElement image in images)
                 {
                     ImageSet set = Load(image.GetAttribute("SetFilename"));
@@ -303,22 +304,23 @@ namespace ImageServer
                         w.Write(jpeg.Length);
                         w.Write(jpeg);
                     });
-                    set.Background.Dispose();
+                    if (first == null)
+                        first = set;
+                    else
+                        set.Background.Dispose();
                 }
-                if (images.Count > 0)
+                if (first != null)
                 {
-                    string name = images[0].GetAttribute("SetFilename");
-                    ImageSet set = Load(name);
-                    byte[] jpeg = Render(set, null, false, int.Parse(images[0].GetAttribute("DPI")), 10);
+                    byte[] jpeg = Render(first, null, false, int.Parse(images[0].GetAttribute("DPI")), 10);
                     Write(stream, DSConnection.FrameType.BackgroundImage, w =>
                     {
-                        w.Write(set.Background.Width);
-                        w.Write(set.Background.Height);
-                        w.Write(name);
+                        w.Write(first.Background.Width);
+                        w.Write(first.Background.Height);
+                        w.Write(images[0].GetAttribute("SetFilename"));
                         w.Write(jpeg.Length);
                         w.Write(jpeg);
                     });
-                    set.Background.Dispose();
+                    first.Background.Dispose();
                 }
             }
             WriteXml(stream, DSConnection.FrameType.Xml, counts);

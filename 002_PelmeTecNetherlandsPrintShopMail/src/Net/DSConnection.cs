@@ -54,7 +54,6 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net
         private readonly Control owner;
         private TcpClient client = null;
         private NetworkStream stream = null;
-        private Thread reader = null;
         private volatile bool connected = false;
 
         // True after StartConnection: packets are delivered on the owner's thread without Receive...
@@ -113,9 +112,9 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net
                 throw;
             }
 
-            this.reader = new Thread(this.ReadLoop);
-            this.reader.IsBackground = true;
-            this.reader.Start(ns);
+            Thread reader = new Thread(this.ReadLoop);
+            reader.IsBackground = true;
+            reader.Start(ns);
         }
 
         /// <summary>
