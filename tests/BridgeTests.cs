@@ -378,5 +378,23 @@ namespace Tests
                 Assert.Equal(IntPtr.Zero, (IntPtr)cms.GetMemoryProfile(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }));
             }
         }
+
+        static int atExitRuns;
+
+        static void CountAtExit()
+        {
+            atExitRuns++;
+        }
+
+        [Fact]
+        public void TheModuleStartsWhenLoadedAndRunsItsAppDomainAtExitListOnceOnUnload()
+        {
+            Module1.SetReverseX(false);
+            Assert.Equal(1, Module1.agb);
+            Assert.Equal(1, Module1._atexit_m_appdomain(&CountAtExit));
+            Module1.DomainUnload(null, EventArgs.Empty);
+            Module1.DomainUnload(null, EventArgs.Empty);
+            Assert.Equal(1, atExitRuns);
+        }
     }
 }

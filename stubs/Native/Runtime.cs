@@ -1,7 +1,8 @@
 // Stand-in of the C runtime's managed start-up and at-exit code that a mixed-mode assembly carries
 // (<CrtImplementationDetails>, here namespace h): the appdomain state fields, the at-exit lists and
-// the helpers that Module1's start-up code calls. Plain: the at-exit lists hold function pointers
-// and are run in reverse order of registration.
+// the helpers that Module1's start-up code calls, and the module's type initializer that runs that
+// start-up. Plain: the at-exit lists hold function pointers and are run in reverse order of
+// registration.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -71,14 +72,15 @@ internal unsafe partial class Module1
   // AllDomains: Count.
   internal static int agm;
 
-  // The process's at-exit list: begin, end and size (in entries).
-  internal static delegate*<void>* ahb;
-  internal static delegate*<void>* ahc;
+  // The process's at-exit list: begin, end and size (in four-byte entries). The entries are
+  // function pointers; the fields are void* because Mono cannot load function-pointer-typed fields.
+  internal static void* ahb;
+  internal static void* ahc;
   internal static uint aha;
 
   // The appdomain's at-exit list.
-  internal static delegate*<void>* __onexitbegin_app_domain;
-  internal static delegate*<void>* __onexitend_app_domain;
+  internal static void* __onexitbegin_app_domain;
+  internal static void* __onexitend_app_domain;
   internal static uint __exit_list_size_app_domain;
 
   static object atExitLock;
@@ -161,19 +163,37 @@ internal unsafe partial class Module1
   {
   }
 
-  static void RunAtExit(ref delegate*<void>* begin, ref delegate*<void>* end)
+  /// <summary>
+  /// The module's type initializer: the start-up that the loader runs once, before the module's
+  /// first use (language support init, Initialize, free).
+  /// </summary>
+  static Module1()
+  {
+    LanguageSupport languageSupport;
+    LanguageSupportInit(&languageSupport);
+    try
+    {
+      Initialize(&languageSupport);
+    }
+    finally
+    {
+      LanguageSupportFree(&languageSupport);
+    }
+  }
+
+  static void RunAtExit(ref void* begin, ref void* end)
   {
     if (begin == null)
       return;
-    delegate*<void>* first = (delegate*<void>*)_decode_pointer(begin);
-    delegate*<void>* last = (delegate*<void>*)_decode_pointer(end);
+    void** first = (void**)_decode_pointer(begin);
+    void** last = (void**)_decode_pointer(end);
     while (--last >= first)
     {
-      delegate*<void> function = *last;
+      void* function = *last;
       if (function != null)
       {
         *last = null;
-        function();
+        ((delegate*<void>)function)();
       }
     }
     end = begin;
@@ -210,12 +230,13 @@ internal unsafe partial class Module1
   {
     if (__onexitbegin_app_domain == null)
       return 0;
-    delegate*<void>* end = (delegate*<void>*)_decode_pointer(__onexitend_app_domain);
-    delegate*<void>* begin = (delegate*<void>*)_decode_pointer(__onexitbegin_app_domain);
-    if (end - begin >= __exit_list_size_app_domain)
+    void** end = (void**)_decode_pointer(__onexitend_app_domain);
+    void** begin = (void**)_decode_pointer(__onexitbegin_app_domain);
+    // The list's bytes were sized for four-byte entries, so a 64-bit pointer takes two of them.
+    if ((byte*)(end + 1) - (byte*)begin > __exit_list_size_app_domain * 4)
       return 0;
     *end = function;
-    __onexitend_app_domain = (delegate*<void>*)_encode_pointer(end + 1);
+    __onexitend_app_domain = _encode_pointer(end + 1);
     return 1;
   }
 }
