@@ -113,6 +113,9 @@ namespace Tests
             Assert.Same(target, Module1.GetObject(copy));
             Assert.Throws<InvalidOperationException>(() => Module1.FreeObjectHandle(root));
             Module1.FreeObjectHandle(copy);
+            mm* boxed = New<mm>();
+            Module1.BoxedRootInit(boxed, 42);
+            Assert.Equal(42, Module1.BoxedRootGet(boxed));
 
             CEventLogManager* manager = New<CEventLogManager>();
             Module1.CreateEventLogManager(manager);

@@ -209,6 +209,7 @@ namespace Tests
         {
             Assert.Throws<ArgumentException>(() => Engine.Priorities = "XYX");
             Assert.Throws<ArgumentException>(() => Engine.Priorities = "ABC");
+            Assert.Throws<ArgumentException>(() => Engine.Priorities = "aXZY");
 
             Setup(1, 1, "XYZ");
             Engine.Calculate(1, 1, 1, 0, 0, false);

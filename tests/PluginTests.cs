@@ -62,6 +62,11 @@ namespace Tests
         {
             SoldaTro plugin = new SoldaTro();
             DirectSmileProperties properties = (DirectSmileProperties)plugin.Properties;
+            string changed = null;
+            properties.PropertyValueChanged += (sender, oldValue, newValue, e) => changed = e.PropertyName;
+            properties.TextLayers.Add(new TextLayer("First", "a"));
+            properties.TextLayers[0].ExpressionText = "b";
+            Assert.Equal("TextLayer0.set_ExpressionText", changed);
             TextLayerCollection layers = new TextLayerCollection();
             layers.Add(new TextLayer("Greeting", "Hello"));
             layers.Add(new TextLayer("Name", "World"));
@@ -82,6 +87,7 @@ namespace Tests
             DirectSmileProperties properties = new DirectSmileProperties();
             properties.RequestLayoutProperties += p => new LayoutProperties(width, height);
             properties.BackgroundImageSize = background;
+            properties.BoundingBox = new PelmeTec.Netherlands.Drawing.Bounds(5, 5, 200, 150);
             properties.IsPartOfDocument = true;
             return properties;
         }
@@ -96,6 +102,7 @@ namespace Tests
         {
             DirectSmileProperties properties = OnLayout(600, 400, new Size(200, 100));
             Assert.Equal(DirectSmileProperties.SnapToLayout.No, properties.SnapFrameToLayout);
+            Assert.Equal(new float[] { 5, 5, 200, 150 }, Frame(properties));
 
             properties.BoundingBox = new PelmeTec.Netherlands.Drawing.Bounds(10, 20, 300, 400);
             Assert.Equal(new float[] { 10, 20, 300, 150 }, Frame(properties));

@@ -30,6 +30,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
             // Bounds can only be computed once a layout exists, so they are recalculated whenever
             // the plugin joins or leaves a document.
             this.IsPartOfDocumentChanged += this.DirectSmileProperties_IsPartOfDocumentChanged;
+            this.textLayers.PropertyValueChanged += this.textLayers_PropertyValueChanged;
         }
 
         ~DirectSmileProperties()
@@ -571,10 +572,10 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                 return;
             }
 
-            if (this.SnapFrameToLayout == SnapToLayout.No)
+            if (this.SnapFrameToLayout == SnapToLayout.No || this.SnapFrameToLayout == SnapToLayout.Undefined)
             {
                 // Assigning a copy forces it through the BoundingBox setter, so the current bounds
-                // are snapped again.
+                // are snapped again; a loaded frame whose mode is still Undefined is kept as saved.
                 this.BoundingBox = new Bounds(this.BoundingBox);
             }
             else

@@ -137,11 +137,12 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                         FileInfo fi = new FileInfo(filePath);
                         if (fi.Exists)
                             fi.Delete();
-                        FileStream wkFile = fi.Create();
-                        byte[] wkByte = global::PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties.Resources.WelmeTro;
-                        wkFile.Write(wkByte, 0, wkByte.Length);
-                        wkFile.Close();
-                        wkFile.Dispose();
+                        using (FileStream wkFile = fi.Create())
+                        {
+                            byte[] wkByte = global::PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Properties.Resources.WelmeTro;
+                            wkFile.Write(wkByte, 0, wkByte.Length);
+                            wkFile.Close();
+                        }
                     }
                     catch (Exception)
                     {
@@ -471,6 +472,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
             this.SetStatus(Status.Idle);
             EditForm form = new EditForm(this.properties);
             form.ShowDialog();
+            form.Dispose();
             MethodInfo fireStateChanged = this.properties.GetType().GetMethod("Fire_StateChanged");
             if (fireStateChanged != null)
                 fireStateChanged.Invoke(this.properties, new object[] { true });
@@ -731,6 +733,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                 printImageRequests.Clear();
                 verifyRequests.Clear();
                 keysToRemove.Clear();
+                if (this.previewSnapshot != null)
+                    this.previewSnapshot.Dispose();
                 this.previewSnapshot = null;
                 this.currentlyPrinting = false;
 
@@ -774,6 +778,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                     {
                         if ((this.printConnection == null) || (!this.printConnection.Connected))
                         {
+                            this.DisposePrintConnection();
                             this.SetupPrintConnection();
                         }
                         if ((this.printConnection == null) || (!this.printConnection.Connected))

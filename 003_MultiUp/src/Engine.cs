@@ -16,6 +16,7 @@ namespace MultiUp
         public delegate int CallbackGetNumberOfLayoutCopiesHandler(int layoutNo, int recNo);
 
         static int progressMax = 0;
+        static int progressFirst = 1;
         private static FireProgressHandler fireProgress = null;
         public static event FireProgressHandler FireProgress
         {
@@ -103,10 +104,9 @@ namespace MultiUp
             get { return priorities; } 
             set 
             {
-                // Three letters from X–Z, none repeated later in the string. IsMatch is not
-                // anchored, so extra characters around a match pass. A null value throws from
-                // Regex.
-                if (!Regex.IsMatch(value, @"(?:([X-Z])(?!.*\1)){3}"))
+                // Exactly three letters from X–Z, none repeated later in the string. A null value
+                // throws from Regex.
+                if (!Regex.IsMatch(value, @"^(?:([X-Z])(?!.*\1)){3}$"))
                 {
                     throw new ArgumentException("Priorities must be a permutation of 'XYZ'");
                 }
@@ -169,6 +169,7 @@ namespace MultiUp
             int maxRecords = lastRecord - firstRecord + 1;
 
             progressMax = maxRecords;
+            progressFirst = firstRecord;
 
             List<MultiUp.Markup.Layout> layouts = new List<Markup.Layout>();
             for (int i = firstLayout; i <= lastLayout; i++)
@@ -314,7 +315,7 @@ namespace MultiUp
                 // nothing.
                 if ((DateTime.Now - now).TotalMilliseconds > 100 && Engine.fireProgress != null)
                 {
-                    Engine.fireProgress(recNo, progressMax);
+                    Engine.fireProgress(recNo - progressFirst + 1, progressMax);
                     now = DateTime.Now;
                 }
 

@@ -861,7 +861,7 @@ internal partial class Module1
     if (num != 0)
     {
       IntPtr ptr = new IntPtr((int)num);
-      return (ValueType)GCHandle.FromIntPtr(ptr);
+      return (ValueType)GCHandle.FromIntPtr(ptr).Target;
     }
     return null;
   }

@@ -79,12 +79,13 @@ namespace Host
             return Records.Parse(Text(expressionText)) ? (byte)1 : (byte)0;
         }
 
-        /// <summary>A plug-in on a layout of 600 x 400 points, with the settings of an Xml file if one is given.</summary>
+        /// <summary>A plug-in framed on the whole of a layout of 600 x 400 points, with the settings of an Xml file if one is given.</summary>
         internal static SoldaTro CreatePlugin(string settingsFile)
         {
             SoldaTro plugin = new SoldaTro();
             plugin.Properties.__Name = "SoldaTro1";
             plugin.Properties.RequestLayoutProperties += p => new LayoutProperties(600, 400);
+            plugin.Properties.BoundingBox = new PelmeTec.Netherlands.Drawing.Bounds(0, 0, 600, 400);
             plugin.Properties.IsPartOfDocument = true;
             if (settingsFile != null)
             {

@@ -34,6 +34,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 						mi.Invoke (context.Instance, new Object [] { true });
 						}
 					}
+				form.Dispose ();
 				}
 			// The dialog edits the instance in place, so the original value is handed back
 			// unchanged.

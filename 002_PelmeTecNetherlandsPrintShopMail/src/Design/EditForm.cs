@@ -295,6 +295,10 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
                 // A result from an earlier attempt that has since been replaced or cancelled is
                 // ignored, so it cannot overwrite the status of the current connection.
                 if (call != connection) {
+					try {
+						((ConnectAsync)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate).EndInvoke(ar);
+					} catch (Exception) {
+					}
 					return;
 				}
 				ConnectAsync caller = (ConnectAsync)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
@@ -529,7 +533,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 			// This throws on text that is not Base64 or not an image. Both callers ignore the
 			// exception and keep the plain tile.
 			byte[] bytes = Convert.FromBase64String(xml);
-			Image preview = Image.FromStream(new System.IO.MemoryStream(bytes));
+			System.IO.MemoryStream stream = new System.IO.MemoryStream(bytes);
+			Image preview = Image.FromStream(stream);
 			// The box leaves 5 px at each side and 10 px at top and bottom: 82x72 inside a 92x92
 			// tile. For example, a 164x72 preview has scales 0.5 and 1.0, so it uses 0.5 and
 			// becomes 82x36, centred at (5, 28).
@@ -541,6 +546,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 			Graphics g = Graphics.FromImage(thumbImage);
 			g.DrawImage(preview, offset.X + imageRect.X, offset.Y + imageRect.Y, thumbnailSize.Width, thumbnailSize.Height);
 			g.Dispose();
+			preview.Dispose();
+			stream.Dispose();
 		}
 		#endregion
 

@@ -36,7 +36,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 				}
 				key += lutKey+"-";
 			}
-			// Any quality other than lo maps to "hi".
+			// Any quality other than Preview maps to "hi".
 			key += (int)quality == (int)(QualityType.Preview) ? "lo" : "hi";
 			return key;
 		}
@@ -171,12 +171,12 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 
 					// The image is copied into a new Bitmap so the file stream can be closed; GDI+
 					// otherwise keeps the stream, and the file, in use.
-					FileStream fs = new FileStream(filename, FileMode.Open);
-					Image original = Image.FromStream(fs);
-					Bitmap result = new Bitmap(original);
-					fs.Close();
-					fs.Dispose();
-					original.Dispose();
+					Bitmap result;
+					using (FileStream fs = new FileStream(filename, FileMode.Open)) {
+						using (Image original = Image.FromStream(fs)) {
+							result = new Bitmap(original);
+						}
+					}
 
 					// The previous cached image is disposed, so callers must not keep using an
 					// image returned for an earlier key.
@@ -240,11 +240,17 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 		}
 
 		internal static void CacheImageData(byte[] data, string key) {
+			FileStream fs = null;
 			try {
-				FileStream fs = new FileStream(CreateImageFileName(key), FileMode.Create);
+				fs = new FileStream(CreateImageFileName(key), FileMode.Create);
 				fs.Write(data, 0, data.Length);
 				fs.Close();
 			} catch (Exception) {
+				// A partly written file would later be served as a whole image, so it is removed.
+				if (fs != null) {
+					fs.Dispose();
+					File.Delete(CreateImageFileName(key));
+				}
 			}
 		}
 
