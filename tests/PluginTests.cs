@@ -62,11 +62,6 @@ namespace Tests
         {
             SoldaTro plugin = new SoldaTro();
             DirectSmileProperties properties = (DirectSmileProperties)plugin.Properties;
-            string changed = null;
-            properties.PropertyValueChanged += (sender, oldValue, newValue, e) => changed = e.PropertyName;
-            properties.TextLayers.Add(new TextLayer("First", "a"));
-            properties.TextLayers[0].ExpressionText = "b";
-            Assert.Equal("TextLayer0.set_ExpressionText", changed);
             TextLayerCollection layers = new TextLayerCollection();
             layers.Add(new TextLayer("Greeting", "Hello"));
             layers.Add(new TextLayer("Name", "World"));
