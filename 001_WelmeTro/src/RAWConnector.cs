@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace WelmeTro
 {
@@ -14,9 +13,9 @@ namespace WelmeTro
         }
 
         /// <summary>
-        /// The flag is marshalled as a one-byte boolean; the public Dispose passes true.
+        /// The public Dispose passes true.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool h)
+        protected virtual void Dispose(bool disposing)
         {
         }
 
@@ -47,7 +46,7 @@ namespace WelmeTro
 	    public int h;
         public Byte[] data;
         public string key;
-    };
+    }
 
     public class DSBGImage
     {
@@ -55,12 +54,12 @@ namespace WelmeTro
         public int h;
         public Byte[] data;
     	public string name;
-    };
+    }
 
     public class DSMessage
     {
         public int code;
         public int severity;
         public string data;
-    };
+    }
 }
