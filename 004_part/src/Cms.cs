@@ -21,40 +21,36 @@ public class Cms : IDisposable
         void* buffer;
         uint size = (uint)profile.GetLength(0);
         buffer = Module1.new1(size);
-        IntPtr handle, loadBuffer;
-        loadBuffer = (IntPtr)buffer;
-        System.Runtime.InteropServices.Marshal.Copy(profile, 0, loadBuffer, (int)size);
+        IntPtr handle;
+        Marshal.Copy(profile, 0, (IntPtr)buffer, (int)size);
         // A zero handle means Little CMS could not parse the bytes, so callers must check it
         // before use.
         handle = new IntPtr(Module1.cmsOpenProfileFromMem(buffer, size));
         Module1.delete(buffer);
         // The handle comes back boxed, so callers unbox it to IntPtr.
-        return (ValueType)handle;
+        return handle;
     }
 
     public unsafe ValueType GetLabProfile()
     {
-        IntPtr labHandle = new IntPtr(Module1.cmsCreateLab4Profile(Module1.cmsD50_xyY()));
-        return (ValueType)labHandle;
+        return new IntPtr(Module1.cmsCreateLab4Profile(Module1.cmsD50_xyY()));
     }
 
     public unsafe ValueType GetMonoGammaProfile(double dGamma)
     {
         GAMMATABLE *gTable;
         void* rProfile;
-        IntPtr grayHandle;
 
         // The tone curve is sampled at 256 points for the given gamma.
         gTable = Module1.cmsBuildGamma(256, dGamma);
         rProfile = Module1.cmsCreateGrayProfile(Module1.cmsD50_xyY(), gTable);
         Module1.cmsFreeGamma(gTable);
-        grayHandle = new IntPtr(rProfile);
-        return (ValueType)grayHandle;
+        return new IntPtr(rProfile);
     }
 
 #region IDisposable Implementation
 
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	protected virtual void Dispose(bool disposing)
 	{
 	}
 
