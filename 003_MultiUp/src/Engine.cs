@@ -67,7 +67,7 @@ namespace MultiUp
             return 1;
         }
 
-        static List<MultiUp.Markup.Job> jobs = new List<Markup.Job>();
+        static List<Markup.Job> jobs = new List<Markup.Job>();
 
         /// <summary>
         /// Duplex is derived only from the mirroring mode; there is no separate switch.
@@ -122,8 +122,8 @@ namespace MultiUp
         }
 
 
-        public static int TotalPages { get { int res = 0; foreach (MultiUp.Markup.Job job in jobs) res += job.PageCount; return res; } }
-        public static int TotalSheets { get { int res = 0; foreach (MultiUp.Markup.Job job in jobs) res += job.SheetCount; return res; } }
+        public static int TotalPages { get { int res = 0; foreach (Markup.Job job in jobs) res += job.PageCount; return res; } }
+        public static int TotalSheets { get { int res = 0; foreach (Markup.Job job in jobs) res += job.SheetCount; return res; } }
 
         static int totalPrintedLayouts = 0;
         static int totalBlanks = 0;
@@ -151,7 +151,7 @@ namespace MultiUp
         public static bool LastPageOfJob(int pageNumber)
         {
             int pageSum = 0;
-            foreach (MultiUp.Markup.Job job in jobs)
+            foreach (Markup.Job job in jobs)
             {
                 pageSum += job.PageCount;
                 if (pageSum >= pageNumber)
@@ -171,10 +171,10 @@ namespace MultiUp
             progressMax = maxRecords;
             progressFirst = firstRecord;
 
-            List<MultiUp.Markup.Layout> layouts = new List<Markup.Layout>();
+            List<Markup.Layout> layouts = new List<Markup.Layout>();
             for (int i = firstLayout; i <= lastLayout; i++)
             {
-                layouts.Add(new MultiUp.Markup.Layout(i));
+                layouts.Add(new Markup.Layout(i));
             }
 
             // Reset on every call; GetNumLayoutsPerRecord throws before the first Calculate
@@ -189,17 +189,17 @@ namespace MultiUp
             jobs.Clear();
 
             
-            int maxLayoutsPerJob = (splitBySheets == true || splitCount <= 0) ? maxRecords : splitCount;
+            int maxRecordsPerJob = (splitBySheets == true || splitCount <= 0) ? maxRecords : splitCount;
 
-            for (int currentRecord = firstRecord; currentRecord <= lastRecord; currentRecord += maxLayoutsPerJob)
+            for (int currentRecord = firstRecord; currentRecord <= lastRecord; currentRecord += maxRecordsPerJob)
             {
                 int layoutCount = 0;
                 int paddedBlanksCount = 0;
-                int lastRecordOfJob = currentRecord + maxLayoutsPerJob - 1;
+                int lastRecordOfJob = currentRecord + maxRecordsPerJob - 1;
                 if (lastRecordOfJob > lastRecord)
                     lastRecordOfJob = lastRecord;
 
-                MultiUp.Markup.Job job = createJob(layouts, currentRecord, lastRecordOfJob, out layoutCount, out paddedBlanksCount);
+                Markup.Job job = createJob(layouts, currentRecord, lastRecordOfJob, out layoutCount, out paddedBlanksCount);
                 Engine.totalPrintedLayouts += layoutCount;
                 Engine.totalPaddedBlanks += paddedBlanksCount;
 
@@ -229,7 +229,7 @@ namespace MultiUp
 
                 for (int i = 0; i < jobs.Count; i++)
                 {
-                    MultiUp.Markup.Job job = jobs[i];
+                    Markup.Job job = jobs[i];
                     for (int j = 0; j < job.Sheets.Count; j++)
                     {
                         sheetCntTotal++;
@@ -238,7 +238,7 @@ namespace MultiUp
                             // A cut at a batch's last sheet needs no new batch.
                             if (j != job.SheetCount - 1)
                             {
-                                MultiUp.Markup.Job newJob = new Markup.Job();
+                                Markup.Job newJob = new Markup.Job();
                                 jobs.Insert(i + 1, newJob);
 
                                 List<Markup.Sheet> movedSheets = job.Sheets.GetRange(j + 1, job.SheetCount - (j + 1));
@@ -267,20 +267,20 @@ namespace MultiUp
             blank = true;
 
 
-            int prevPageSums = 0;
+            int jobIndex = 0;
             int i = pageNumber;
 
             // Subtracts whole batches until the page falls inside one; i is then the page within
             // that batch.
-            while (prevPageSums < jobs.Count && jobs[prevPageSums].PageCount < i)
+            while (jobIndex < jobs.Count && jobs[jobIndex].PageCount < i)
             {
-                i -= jobs[prevPageSums].PageCount;
-                prevPageSums++;
+                i -= jobs[jobIndex].PageCount;
+                jobIndex++;
             }
 
-            if (prevPageSums < jobs.Count)
+            if (jobIndex < jobs.Count)
             {
-                MultiUp.Markup.Page page = jobs[prevPageSums].GetPage(i - 1);
+                Markup.Page page = jobs[jobIndex].GetPage(i - 1);
                 layoutNo = page.Placeholders[x - 1, y - 1].LayoutNumber;
                 recordNo = page.Placeholders[x - 1, y - 1].RecordNumber;
                 blank = page.Placeholders[x - 1, y - 1].IsBlank;
@@ -292,10 +292,10 @@ namespace MultiUp
         /// Places all items of the records into a new batch: skips, blanks and copies are resolved,
         /// duplex pairs are formed, and then the items are written at the cursor one by one.
         /// </summary>
-        private static MultiUp.Markup.Job createJob(List<MultiUp.Markup.Layout> layouts, int firstRecord, int lastRecord, out int layoutCount, out int paddedBlanksCount)
+        private static Markup.Job createJob(List<Markup.Layout> layouts, int firstRecord, int lastRecord, out int layoutCount, out int paddedBlanksCount)
         {
             string priorities = Engine.Priorities;
-            MultiUp.Markup.Job res = new Markup.Job();
+            Markup.Job res = new Markup.Job();
 
             layoutCount = 0;
             paddedBlanksCount = 0;
@@ -303,10 +303,10 @@ namespace MultiUp
             int paddingStartY = -1;
             int paddingStartZ = -1;
             
-            int perSheet = Engine.LayoutPositionsPerPage;
+            int positionsPerPage = Engine.LayoutPositionsPerPage;
 
             DateTime now = DateTime.Now;
-            List<MultiUp.Markup.Layout> outputLayouts = new List<Markup.Layout>();
+            List<Markup.Layout> outputLayouts = new List<Markup.Layout>();
 
 
             for (int recNo = firstRecord; recNo <= lastRecord; recNo++)
@@ -322,11 +322,11 @@ namespace MultiUp
 
                 outputLayouts.Clear();
                                 
-                List<List<MultiUp.Markup.Layout>> layPerRecord = new List<List<Markup.Layout>>();
+                List<List<Markup.Layout>> layPerRecord = new List<List<Markup.Layout>>();
 
                 for (int layIndx = 0; layIndx < layouts.Count; layIndx++)
                 {
-                    MultiUp.Markup.Layout l = layouts[layIndx];
+                    Markup.Layout l = layouts[layIndx];
                     l.IsBlank = Engine.LayoutIsBlank(l.Index, recNo);
                     // With AddPadding a skipped item keeps its place as a blank, so positions stay
                     // aligned between records; otherwise it is dropped and counted.
@@ -346,7 +346,7 @@ namespace MultiUp
                     if (l.IsBlank)
                         Engine.totalBlanks++;
 
-                    List<MultiUp.Markup.Layout> layCopiesPerRec = new List<Markup.Layout>();
+                    List<Markup.Layout> layCopiesPerRec = new List<Markup.Layout>();
                     layPerRecord.Add(layCopiesPerRec);
 
                     int copyCount = 1;
@@ -381,22 +381,22 @@ namespace MultiUp
 
                     for (int cpyIndex = 0; cpyIndex < layPerRecord.Count; cpyIndex += 2)
                     {
-                        List<MultiUp.Markup.Layout> l1 = layPerRecord[cpyIndex];
-                        List<MultiUp.Markup.Layout> l2 = layPerRecord[cpyIndex + 1];
+                        List<Markup.Layout> l1 = layPerRecord[cpyIndex];
+                        List<Markup.Layout> l2 = layPerRecord[cpyIndex + 1];
 
                         // Partners get the same number of copies by adding blanks, so each front
                         // copy has a back copy. An empty partner stays empty only if the other is
                         // empty too.
                         while (l1.Count < l2.Count)
                         {
-                            MultiUp.Markup.Layout padL = new MultiUp.Markup.Layout(l2[0].Index);
+                            Markup.Layout padL = new Markup.Layout(l2[0].Index);
                             padL.IsBlank = true;
                             l1.Add(padL);
                         }
 
                         while (l2.Count < l1.Count)
                         {
-                            MultiUp.Markup.Layout padL = new MultiUp.Markup.Layout(l1[0].Index);
+                            Markup.Layout padL = new Markup.Layout(l1[0].Index);
                             padL.IsBlank = true;
                             l2.Add(padL);
                         }
@@ -408,10 +408,10 @@ namespace MultiUp
                 // each pair on the two sides of one spot.
                 for (int layPerRecInd = 0; layPerRecInd < layPerRecord.Count; layPerRecInd++)
                 {
-                    List<MultiUp.Markup.Layout> copiesPerRec = layPerRecord[layPerRecInd];
+                    List<Markup.Layout> copiesPerRec = layPerRecord[layPerRecInd];
                     for (int cpyInd = 0; cpyInd < copiesPerRec.Count; cpyInd++)
                     {
-                        MultiUp.Markup.Layout l = copiesPerRec[cpyInd];                       
+                        Markup.Layout l = copiesPerRec[cpyInd];                       
                         outputLayouts.Add(l);
                         if (Engine.IsDuplex)
                             outputLayouts.Add(layPerRecord[layPerRecInd + 1][cpyInd]);
@@ -450,7 +450,7 @@ namespace MultiUp
                     }
                 }
 
-                foreach (MultiUp.Markup.Layout l in outputLayouts)
+                foreach (Markup.Layout l in outputLayouts)
                 {
                     while (!res.CurrentIsFree)
                         res.MoveNext(true);
@@ -468,7 +468,7 @@ namespace MultiUp
             if (Engine.AddPadding && priorities[2] != 'Z')
             {
                 // Items per page: e.g. 5 items in duplex need 3 positions per side.
-                int layoutsPerPage = (int)Math.Ceiling((double)layouts.Count / (Engine.IsDuplex ? 2 : 1));
+                int layoutsPerPage = (int)Math.Ceiling((double)layouts.Count / Engine.PagesPerSheet);
                 
 
                 while (true)
@@ -477,20 +477,20 @@ namespace MultiUp
                     bool columnReady = false;
                     if (priorities[0] == 'Z')
                     {
-                        rowReady = res.SheetCount % perSheet == 0;
-                        int sht = res.SheetCount / perSheet;
+                        rowReady = res.SheetCount % positionsPerPage == 0;
+                        int sht = res.SheetCount / positionsPerPage;
                         columnReady = sht % layoutsPerPage != 0;
                     }
                     else if (priorities[0] == 'X')
                     {
                         rowReady = res.SheetCount % Engine.HorizontalRepetition == 0;
-                        int pg = (int)Math.Ceiling((double)layoutsPerPage / (double)Engine.HorizontalRepetition);
+                        int pg = (int)Math.Ceiling((double)layoutsPerPage / Engine.HorizontalRepetition);
                         columnReady = (res.SheetCount / Engine.HorizontalRepetition) % pg != 0;
                     }
                     else if (priorities[0] == 'Y')
                     {
                         rowReady = res.SheetCount % Engine.VerticalRepetition == 0;
-                        int pg = (int)Math.Ceiling((double)layoutsPerPage / (double)Engine.VerticalRepetition);
+                        int pg = (int)Math.Ceiling((double)layoutsPerPage / Engine.VerticalRepetition);
                         columnReady = (res.SheetCount / Engine.VerticalRepetition) % pg != 0;
                     }
 
@@ -498,7 +498,7 @@ namespace MultiUp
                     if (rowReady && !columnReady)
                         break;
                     
-                    MultiUp.Markup.Sheet s = new MultiUp.Markup.Sheet();
+                    Markup.Sheet s = new Markup.Sheet();
                     res.Sheets.Add(s);
                 }
             }

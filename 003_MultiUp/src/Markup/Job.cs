@@ -10,7 +10,7 @@ namespace MultiUp.Markup
     /// </summary>
     internal class Job
     {
-        private System.Collections.Generic.List<Sheet> sheets = new List<Sheet>();
+        private List<Sheet> sheets = new List<Sheet>();
         private int positionX = 0;
         private int positionY = 0;
         private int positionZ = 0;
@@ -23,7 +23,7 @@ namespace MultiUp.Markup
 
         internal int SheetCount { get { return Sheets.Count; } }
         internal int PageCount { get { return this.SheetCount * Engine.PagesPerSheet; } }
-        internal System.Collections.Generic.List<Sheet> Sheets { get { return this.sheets; } }
+        internal List<Sheet> Sheets { get { return this.sheets; } }
         
         internal int PositionX { get { return this.positionX; } set { this.positionX = value; } }
         internal int PositionY { get { return this.positionY; } set { this.positionY = value; } }
@@ -141,7 +141,7 @@ namespace MultiUp.Markup
         /// </summary>
         internal void MoveNext(bool allowSheetsToBeAdded)
         {
-            bool IsLastInRow = false;
+            bool isLastInRow = false;
 
             if (Engine.IsDuplex)
             {
@@ -161,54 +161,54 @@ namespace MultiUp.Markup
             switch (Engine.Priorities[0])
             {
                 case 'X':
-                    IsLastInRow = this.MovePositionX();
+                    isLastInRow = this.MovePositionX();
                     break;
                 case 'Y':
-                    IsLastInRow = this.MovePositionY();
+                    isLastInRow = this.MovePositionY();
                     break;
                 case 'Z':
-                    IsLastInRow = this.MovePositionZ(allowSheetsToBeAdded);
+                    isLastInRow = this.MovePositionZ(allowSheetsToBeAdded);
                     break;
             }
 
-            if (IsLastInRow)
+            if (isLastInRow)
             {
-                bool IsLastInColumn = false;
+                bool isLastInColumn = false;
 
                 switch (Engine.Priorities[1])
                 {
                     case 'X':
-                        IsLastInColumn = this.MovePositionX();
+                        isLastInColumn = this.MovePositionX();
                         break;
                     case 'Y':
-                        IsLastInColumn = this.MovePositionY();
+                        isLastInColumn = this.MovePositionY();
                         break;
                     case 'Z':
-                        IsLastInColumn = this.MovePositionZ(allowSheetsToBeAdded);
+                        isLastInColumn = this.MovePositionZ(allowSheetsToBeAdded);
                         break;
                 }
 
-                if (IsLastInColumn)
+                if (isLastInColumn)
                 {
-                    bool IsLastInStack = false;
+                    bool isLastInStack = false;
 
                     switch (Engine.Priorities[2])
                     {
                         case 'X':
-                            IsLastInStack = this.MovePositionX();
+                            isLastInStack = this.MovePositionX();
                             break;
                         case 'Y':
-                            IsLastInStack = this.MovePositionY();
+                            isLastInStack = this.MovePositionY();
                             break;
                         case 'Z':
-                            IsLastInStack = this.MovePositionZ(allowSheetsToBeAdded);
+                            isLastInStack = this.MovePositionZ(allowSheetsToBeAdded);
                             break;
                     }
 
                     // All three axes wrapped, which only happens when Z wrapped under
                     // allowSheetsToBeAdded false; Z then moves to the next page so filling carries
                     // on.
-                    if (IsLastInStack)
+                    if (isLastInStack)
                     {
                         this.PositionZ += 1;
                     }
@@ -222,13 +222,13 @@ namespace MultiUp.Markup
         /// </summary>
         private bool MovePositionZ(bool allowSheetsToBeAdded)
         {
-            this.PositionZ += Engine.IsDuplex == true ? 2 : 1;
+            this.PositionZ += Engine.PagesPerSheet;
 
             if (allowSheetsToBeAdded == false)
             {
                 // Page index converted to sheet index: duplex Z 6 gives sheet 3, which is past a
                 // 3-sheet stack.
-                if ((int)Math.Ceiling((double)this.PositionZ / (Engine.IsDuplex == true ? 2 : 1)) >= this.SheetCount)
+                if ((int)Math.Ceiling((double)this.PositionZ / Engine.PagesPerSheet) >= this.SheetCount)
                 {
                     this.PositionZ = 0;
                     return true;
@@ -335,12 +335,12 @@ namespace MultiUp.Markup
                 int usedPointsCount = allPointsCount - unusedPoints.Count;
                 // Share of grid positions in use, e.g. 4 of 6 gives 0.666666666667; rounding to 12
                 // places removes floating noise before the next step.
-                double usedPercentage = Math.Round((double)usedPointsCount / (double)allPointsCount, 12);
+                double usedPercentage = Math.Round((double)usedPointsCount / allPointsCount, 12);
 
                 // Sheets kept are the stack height times that share, e.g. 9 sheets × 0.67 = 6.03,
                 // ceiling 7. The inner rounding to 2 places stops values like 6.0000001 from
                 // rounding up to 7.
-                int firstSheetIndexToBePadded = (int)Math.Ceiling(Math.Round((double)this.SheetCount * usedPercentage, 2));
+                int firstSheetIndexToBePadded = (int)Math.Ceiling(Math.Round(this.SheetCount * usedPercentage, 2));
                 List<Sheet> paddedSheets = new List<Sheet>();
                 for (int sheetIndex = firstSheetIndexToBePadded; sheetIndex < this.SheetCount; sheetIndex++)
                     paddedSheets.Add(this.Sheets[sheetIndex]);
@@ -428,8 +428,7 @@ namespace MultiUp.Markup
         /// </summary>
         internal void Pad()
         {
-            Sheet s = this.CurrentSheet;
-            s.Pad();
+            this.CurrentSheet.Pad();
         }        
     }
 }
