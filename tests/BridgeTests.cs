@@ -76,7 +76,7 @@ namespace Tests
 
         static CMColor Color(CCMColor* c)
         {
-            return Module1.GcRootCMColor_Target((iy*)Module1.GetColorWrapper(c));
+            return Module1.GcRootCMColor_Target((gcroot_CMColor*)Module1.GetColorWrapper(c));
         }
 
         [Fact]
@@ -86,7 +86,7 @@ namespace Tests
             Module1.CCMColorConstruct(c, 0x00FF8000u, 0.5);
             Module1.CCMColorConstruct(same, 0x00FF8000u, 0.5);
             Module1.CCMColorConstruct(other, 0x000080FFu, 0.5);
-            CCMColor.cdh(copy, c);
+            CCMColor.MarshalCopy(copy, c);
 
             Assert.Equal(new[] { 0d, 128 / 255d, 1d, 0.5 }, new[] { Color(c).Red, Color(c).Green, Color(c).Blue, Color(c).Alpha });
             Assert.False(Module1.CCMColorNotEquals(c, same));
@@ -96,14 +96,14 @@ namespace Tests
             Module1.MakeColor(argb, 255, 16, 32, 48);
             Assert.Equal(unchecked((int)0xFF102030u), *(int*)argb);
             Assert.Equal(0xFF102030u, Module1.MakeArgb(255, 16, 32, 48));
-            CCMColor.cdi(copy);
+            CCMColor.MarshalDestroy(copy);
             Assert.False(Module1.CCMColorNotEquals(c, same));
         }
 
         [Fact]
         public void HandlesHoldTheirTargetsAndWrappersOwnTheirObjects()
         {
-            kc* root = New<kc>(), copy = New<kc>();
+            gcroot_Object* root = New<gcroot_Object>(), copy = New<gcroot_Object>();
             object target = new object();
             Module1.InitObjectHandle(root);
             Assert.Null(Module1.GetObject(root));
@@ -113,14 +113,14 @@ namespace Tests
             Assert.Same(target, Module1.GetObject(copy));
             Assert.Throws<InvalidOperationException>(() => Module1.FreeObjectHandle(root));
             Module1.FreeObjectHandle(copy);
-            mm* boxed = New<mm>();
+            Handle_Object* boxed = New<Handle_Object>();
             Module1.BoxedRootInit(boxed, 42);
             Assert.Equal(42, Module1.BoxedRootGet(boxed));
 
             CEventLogManager* manager = New<CEventLogManager>();
             Module1.CreateEventLogManager(manager);
             CEventLogManager_wrapper* wrapper = Module1.GetEventLogManagerWrapper(manager);
-            Assert.IsType<EventLogManager>(Module1.GetEventLogManager((io*)wrapper));
+            Assert.IsType<EventLogManager>(Module1.GetEventLogManager((gcroot_EventLogManager*)wrapper));
             Module1.DestroyEventLogManager(manager);
             Assert.Equal(0, *(int*)wrapper);
         }
@@ -128,20 +128,20 @@ namespace Tests
         static CNotification* Note(Notification n)
         {
             CNotification_wrapper* wrapper = New<CNotification_wrapper>();
-            Module1.GcRootNotification_Construct((jy*)wrapper);
-            Module1.GcRootNotification_Assign((jy*)wrapper, n);
+            Module1.GcRootNotification_Construct((gcroot_Notification*)wrapper);
+            Module1.GcRootNotification_Assign((gcroot_Notification*)wrapper, n);
             return Module1.CNotificationConstruct(New<CNotification>(), wrapper);
         }
 
-        static string Text(ATL.bt* s)
+        static string Text(ATL.CStringT* s)
         {
-            return new string(Module1.cbr((ATL.bl*)s));
+            return new string(Module1.CSimpleStringGetString((ATL.CSimpleStringT*)s));
         }
 
         [Fact]
         public void ArraysGrowAndHoldTheirElements()
         {
-            jh* notes = New<jh>();
+            CArray_CNotification* notes = New<CArray_CNotification>();
             CNotification* note = Note(new Notification(Severity.Error, "x"));
             Assert.Equal(0, Module1.NotificationArrayAdd(notes, note));
             Assert.Equal(1, Module1.NotificationArrayAdd(notes, note));
@@ -152,20 +152,20 @@ namespace Tests
             Assert.Equal(0, *(int*)((byte*)elements + 8));
             Assert.Throws<CInvalidArgException>(() => Module1.NotificationArraySetAtGrow(notes, -1, note));
 
-            ji* spaces = New<ji>();
+            CArray_CColorSpace* spaces = New<CArray_CColorSpace>();
             CColorSpace* space = New<CColorSpace>();
             CColorSpace_wrapper* spaceWrapper = New<CColorSpace_wrapper>();
             ColorSpace colorSpace = new ColorSpace();
-            Module1.GcRootColorSpace_Construct((jk*)spaceWrapper);
-            Module1.GcRootColorSpace_Assign((jk*)spaceWrapper, colorSpace);
+            Module1.GcRootColorSpace_Construct((gcroot_ColorSpace*)spaceWrapper);
+            Module1.GcRootColorSpace_Assign((gcroot_ColorSpace*)spaceWrapper, colorSpace);
             *((int*)space + 1) = (int)spaceWrapper;
             Module1.ColorSpaceArrayAdd(spaces, space);
             Module1.ColorSpaceArrayAdd(spaces, space);
             CColorSpace* second = (CColorSpace*)(*((int*)spaces + 1) + 8);
-            Assert.Same(colorSpace, Module1.GcRootColorSpace_Target((jk*)Module1.CColorSpaceGetWrapper(second)));
+            Assert.Same(colorSpace, Module1.GcRootColorSpace_Target((gcroot_ColorSpace*)Module1.CColorSpaceGetWrapper(second)));
 
-            jr* sizes = New<jr>();
-            ATL.bt* text = New<ATL.bt>();
+            CArray_CString* sizes = New<CArray_CString>();
+            ATL.CStringT* text = New<ATL.CStringT>();
             foreach (string s in new[] { "A4", "Letter" })
             {
                 Module1.CStringSet(text, s);
@@ -231,7 +231,7 @@ namespace Tests
             Assert.True(Module1.CVersionIsValid(v));
             Assert.False(Module1.CVersionNotEquals(v, copy));
             Assert.True(Module1.CVersionNotEquals(v, clamped));
-            Assert.Equal(new Version(1, 2, 0, 4), Module1.VersionRootGet((mc*)Module1.CVersionGetWrapper(clamped)));
+            Assert.Equal(new Version(1, 2, 0, 4), Module1.VersionRootGet((gcroot_Version*)Module1.CVersionGetWrapper(clamped)));
             Assert.Equal(0, Module1.CVersionFieldCount(zero));
             Assert.False(Module1.CVersionIsValid(zero));
             Module1.CVersionAssign(zero, v);
@@ -241,11 +241,11 @@ namespace Tests
 
             CExtendedBoolean* a = New<CExtendedBoolean>(), b = New<CExtendedBoolean>();
             *(byte*)b = 1;
-            Module1.CStringSet((ATL.bt*)((byte*)b + 4), "unknown");
+            Module1.CStringSet((ATL.CStringT*)((byte*)b + 4), "unknown");
             Module1.CExtendedBooleanAssign(a, b);
             Module1.CExtendedBooleanDestruct(b);
             Assert.Equal(1, *(byte*)a);
-            Assert.Equal("unknown", Text((ATL.bt*)((byte*)a + 4)));
+            Assert.Equal("unknown", Text((ATL.CStringT*)((byte*)a + 4)));
         }
 
         static List<string> calls = new List<string>();
@@ -273,7 +273,7 @@ namespace Tests
             handler->OnLayoutIsBlank = (delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)&Blank;
             handler->OnGetNumberOfLayoutCopies = (delegate*<ILibraryMultiUpCallbackHandler*, int, int, int>)&Copies;
             EventDispatcher_LibraryMultiUp dispatcher = new EventDispatcher_LibraryMultiUp(handler);
-            mg* root = New<mg>();
+            gcroot_EventDispatcher_LibraryMultiUp* root = New<gcroot_EventDispatcher_LibraryMultiUp>();
             Module1.DispatcherRootInit(root);
             Module1.DispatcherRootSet(root, dispatcher);
             Module1.SetRepetition(2, 2);
@@ -323,7 +323,7 @@ namespace Tests
             CDataFieldProperties* p = Module1.CDataFieldPropertiesConstruct(New<CDataFieldProperties>());
             Module1.CDataFieldPropertiesSetCallbackHandler(p, handler);
             CPropertiesBase_wrapper* wrapper = Module1.CPropertiesBaseGetWrapper((CPropertiesBase*)p);
-            PropertiesBase properties = Module1.PropertiesBaseRootGet((ki*)((byte*)wrapper + 4));
+            PropertiesBase properties = Module1.PropertiesBaseRootGet((gcroot_PropertiesBase*)((byte*)wrapper + 4));
             calls.Clear();
 
             properties.__Name = "Field1";
@@ -348,7 +348,7 @@ namespace Tests
             CWnd* parent = New<CWnd>();
             *(IntPtr*)((byte*)parent + 32) = window.Handle;
             CPropertyGridEx* grid = Module1.ConstructPropertyGrid(New<CPropertyGridEx>());
-            kj* gridWindow = Module1.GetPropertyGridWindow(Module1.GetPropertyGridWrapper(grid));
+            CWinFormsControl_PropertyGridEx* gridWindow = Module1.GetPropertyGridWindow(Module1.GetPropertyGridWrapper(grid));
             CRect* rect = Module1.InitRect(New<CRect>(), 0, 0, 300, 200);
             Assert.Equal(1, Module1.CreatePropertyGridControl(gridWindow, 0x10000000u, Module1.RectAsTagRect(rect), parent, 1));
             PropertyGridEx control = Module1.GetPropertyGridControl(gridWindow);
@@ -393,7 +393,7 @@ namespace Tests
         public void TheModuleStartsWhenLoadedAndRunsItsAppDomainAtExitListOnceOnUnload()
         {
             Module1.SetReverseX(false);
-            Assert.Equal(1, Module1.agb);
+            Assert.Equal(1, Module1.currentDomainInitialized);
             Assert.Equal(1, Module1._atexit_m_appdomain(&CountAtExit));
             Module1.DomainUnload(null, EventArgs.Empty);
             Module1.DomainUnload(null, EventArgs.Empty);

@@ -12,14 +12,14 @@ using Microsoft.VisualC;
 internal struct CCMColor
 {
   [SpecialName]
-  public static unsafe void cdh(CCMColor* a, CCMColor* b)
+  public static unsafe void MarshalCopy(CCMColor* a, CCMColor* b)
   {
-    Module1.arl(a, b);
+    Module1.CCMColorCopyConstruct(a, b);
   }
 
   [SpecialName]
-  public static unsafe void cdi(CCMColor* a)
+  public static unsafe void MarshalDestroy(CCMColor* a)
   {
-    Module1.arm(a);
+    Module1.CCMColorDestroy(a);
   }
 }

@@ -16,20 +16,20 @@ internal unsafe partial class Module1
     /// ignored; alpha comes only from the argument.
     /// </summary>
     unsafe internal static void CCMColorConstruct (CCMColor* a, uint __unnamed000, double alpha)
-        { arv(a, (byte)__unnamed000 / 255.0, 
+        { CCMColorConstruct(a, (byte)__unnamed000 / 255.0, 
         (byte)((ushort)__unnamed000 >> 8) / 255.0, 
         (byte)(__unnamed000 >> 16)/255.0, alpha); }
 
     [ return: MarshalAs( UnmanagedType.U1 ) ]
     unsafe internal static bool CCMColorNotEquals (CCMColor* a, CCMColor* color)
-        => !asq(color, a);
+        => !CCMColorEquals(color, a);
 
     [ return: MarshalAs( UnmanagedType.U1 ) ]
-    unsafe internal static bool StringNotEquals (bt* str1, bt* str2)
-        => ccc(str1, cbr((bl*)str2)) != 0;
+    unsafe internal static bool StringNotEquals (CStringT* str1, CStringT* str2)
+        => CStringCompare(str1, CSimpleStringGetString((CSimpleStringT*)str2)) != 0;
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootCMColor_Destroy (iy* a)
+    unsafe internal static void GcRootCMColor_Destroy (gcroot_CMColor* a)
     {
         // Every root holds its GCHandle as a 32-bit value in its first word. Destroy must run
         // exactly once per Construct. A second call sees 0, and GCHandle conversion or Free then
@@ -40,7 +40,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static iy* GcRootCMColor_Assign (iy* a, CMColor t)
+    unsafe internal static gcroot_CMColor* GcRootCMColor_Assign (gcroot_CMColor* a, CMColor t)
     {
         // This reuses the handle made by Construct. Calling Assign on a destroyed root (first word
         // 0) throws.
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
         return a;
     }
 
-    unsafe internal static CMColor GcRootCMColor_Target (iy* a)
+    unsafe internal static CMColor GcRootCMColor_Target (gcroot_CMColor* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (CMColor)c.Target;
@@ -59,7 +59,7 @@ internal unsafe partial class Module1
     /// This is the same as GcRootCMColor_Target; both return the current handle target, which may
     /// be null.
     /// </summary>
-    unsafe internal static CMColor GcRootCMColor_Deref (iy* a)
+    unsafe internal static CMColor GcRootCMColor_Deref (gcroot_CMColor* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (CMColor)c.Target;
@@ -73,7 +73,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static iy* GcRootCMColor_Construct (iy* a)
+    unsafe internal static gcroot_CMColor* GcRootCMColor_Construct (gcroot_CMColor* a)
     {
         // The handle is allocated with a null target, so a later Assign only swaps Target and
         // never allocates. Every root therefore owns a live handle from construction until
@@ -83,7 +83,7 @@ internal unsafe partial class Module1
         return a;
     }
 
-    unsafe internal static iy* GcRootCMColor_Construct (iy* a, iy* r)
+    unsafe internal static gcroot_CMColor* GcRootCMColor_Construct (gcroot_CMColor* a, gcroot_CMColor* r)
     {
         // A copy gets its own new handle to the same target rather than sharing the source handle.
         // Each root can then be destroyed on its own without freeing the other's handle.
@@ -215,7 +215,7 @@ internal unsafe partial class Module1
     /// </summary>
     unsafe internal static void* CSeperationScalarDelete (CSeperation* a, uint b)
     {
-        bgn(a);
+        CSeperationDestroy(a);
         if ((b & 1u) != 0u) delete((void*)a);
         return (void*)a;
     }
@@ -228,7 +228,7 @@ internal unsafe partial class Module1
 
     unsafe internal static void* CICCProfileScalarDelete (CICCProfile* a, uint b)
     {
-        axv(a);
+        CICCProfileDestroy(a);
         if ((b & 1u) != 0u) delete((void*)a);
         return (void*)a;
     }
@@ -254,31 +254,31 @@ internal unsafe partial class Module1
     }
 
     unsafe internal static CColorManager* GetColorManager ()
-        => tl;
+        => colorManager;
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootColorManager_Destroy (jj* a)
+    unsafe internal static void GcRootColorManager_Destroy (gcroot_ColorManager* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Free();
         (*((int*)a)) = 0;
     }
 
-    unsafe internal static ColorManager GcRootColorManager_Target (jj* a)
+    unsafe internal static ColorManager GcRootColorManager_Target (gcroot_ColorManager* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (ColorManager)c.Target;
     }
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootColorSpace_Destroy (jk* a)
+    unsafe internal static void GcRootColorSpace_Destroy (gcroot_ColorSpace* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Free();
         (*((int*)a)) = 0;
     }
 
-    unsafe internal static ColorSpace GcRootColorSpace_Target (jk* a)
+    unsafe internal static ColorSpace GcRootColorSpace_Target (gcroot_ColorSpace* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (ColorSpace)c.Target;
@@ -286,15 +286,16 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// The count is in word 2 and the element buffer pointer is in word 1; notifications take 4
-    /// bytes each. The buffer address is read only after awl grows the array, because growing may
-    /// move the buffer. A negative count throws before anything changes. Example: with count 3, the
-    /// array grows to 4 and the new element lands at index 3, which is returned.
+    /// bytes each. The buffer address is read only after CNotificationArraySetSize grows the array,
+    /// because growing may move the buffer. A negative count throws before anything changes.
+    /// Example: with count 3, the array grows to 4 and the new element lands at index 3, which is
+    /// returned.
     /// </summary>
-    unsafe internal static int NotificationArrayAdd (jh* a, CNotification* newElement)
+    unsafe internal static int NotificationArrayAdd (CArray_CNotification* a, CNotification* newElement)
     {
         var _At = (*((int*)a + 2));
         if (_At < 0) AfxThrowInvalidArgException();
-        awl(a, ((int)(_At + 1)), -1);
+        CNotificationArraySetSize(a, ((int)(_At + 1)), -1);
         CNotificationAssign((CNotification*)(_At * 4 + (*((int*)a + 1))), newElement);
         return (int)(_At);
     }
@@ -302,12 +303,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Same as NotificationArrayAdd, but color space elements are 8 bytes wide.
     /// </summary>
-    unsafe internal static int ColorSpaceArrayAdd (ji* a, CColorSpace* newElement)
+    unsafe internal static int ColorSpaceArrayAdd (CArray_CColorSpace* a, CColorSpace* newElement)
     {
         var _At = (*((int*)a + 2));
         if (_At < 0) AfxThrowInvalidArgException();
-        awn(a, ((int)(_At + 1)), -1);
-        awy((CColorSpace*)(_At * 8 + (*((int*)a + 1))), newElement);
+        CColorSpaceArraySetSize(a, ((int)(_At + 1)), -1);
+        CColorSpaceOperatorAssign((CColorSpace*)(_At * 8 + (*((int*)a + 1))), newElement);
         return (int)(_At);
     }
 
@@ -322,18 +323,18 @@ internal unsafe partial class Module1
     /// The array grows only when nIndex is at or past the count, and then to nIndex + 1 elements.
     /// Lower indices are overwritten in place. A negative index throws.
     /// </summary>
-    unsafe internal static void NotificationArraySetAtGrow (jh* a, int nIndex, CNotification* newElement)
+    unsafe internal static void NotificationArraySetAtGrow (CArray_CNotification* a, int nIndex, CNotification* newElement)
     {
         if (nIndex < 0) AfxThrowInvalidArgException();
-        if (nIndex >= (*((int*)a + 2))) awl(a, ((int)(nIndex + 1)), -1);
+        if (nIndex >= (*((int*)a + 2))) CNotificationArraySetSize(a, ((int)(nIndex + 1)), -1);
         CNotificationAssign((CNotification*)(nIndex * 4 + (*((int*)a + 1))), newElement);
     }
 
-    unsafe internal static void ColorSpaceArraySetAtGrow (ji* a, int nIndex, CColorSpace* newElement)
+    unsafe internal static void ColorSpaceArraySetAtGrow (CArray_CColorSpace* a, int nIndex, CColorSpace* newElement)
     {
         if (nIndex < 0) AfxThrowInvalidArgException();
-        if (nIndex >= (*((int*)a + 2))) awn(a, ((int)(nIndex + 1)), -1);
-        awy((CColorSpace*)(nIndex * 8 + (*((int*)a + 1))), newElement);
+        if (nIndex >= (*((int*)a + 2))) CColorSpaceArraySetSize(a, ((int)(nIndex + 1)), -1);
+        CColorSpaceOperatorAssign((CColorSpace*)(nIndex * 8 + (*((int*)a + 1))), newElement);
     }
 
     /// <summary>
@@ -417,14 +418,14 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jj* GcRootColorManager_Construct (jj* a)
+    unsafe internal static gcroot_ColorManager* GcRootColorManager_Construct (gcroot_ColorManager* a)
     {
         IntPtr b = (IntPtr)GCHandle.Alloc((object)null);
         (*((int*)a)) = (int)b.ToPointer();
         return a;
     }
 
-    unsafe internal static jj* GcRootColorManager_Construct (jj* a, jj* r)
+    unsafe internal static gcroot_ColorManager* GcRootColorManager_Construct (gcroot_ColorManager* a, gcroot_ColorManager* r)
     {
         GCHandle d = (GCHandle)new IntPtr(*((int*)r));
         IntPtr c = (IntPtr)GCHandle.Alloc(d.Target);
@@ -433,7 +434,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jj* GcRootColorManager_Assign (jj* a, ColorManager t)
+    unsafe internal static gcroot_ColorManager* GcRootColorManager_Assign (gcroot_ColorManager* a, ColorManager t)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Target = (object)t;
@@ -447,11 +448,11 @@ internal unsafe partial class Module1
         return (void*)a;
     }
 
-    unsafe internal static void ReadColorSpacesFromFile (char* pcFilename, ji* out_colorspaces)
+    unsafe internal static void ReadColorSpacesFromFile (char* pcFilename, CArray_CColorSpace* out_colorspaces)
     {
     }
 
-    unsafe internal static ColorSpace GcRootColorSpace_Deref (jk* a)
+    unsafe internal static ColorSpace GcRootColorSpace_Deref (gcroot_ColorSpace* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (ColorSpace)c.Target;
@@ -465,14 +466,14 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jk* GcRootColorSpace_Construct (jk* a)
+    unsafe internal static gcroot_ColorSpace* GcRootColorSpace_Construct (gcroot_ColorSpace* a)
     {
         IntPtr b = (IntPtr)GCHandle.Alloc((object)null);
         (*((int*)a)) = (int)b.ToPointer();
         return a;
     }
 
-    unsafe internal static jk* GcRootColorSpace_Construct (jk* a, jk* r)
+    unsafe internal static gcroot_ColorSpace* GcRootColorSpace_Construct (gcroot_ColorSpace* a, gcroot_ColorSpace* r)
     {
         GCHandle d = (GCHandle)new IntPtr(*((int*)r));
         IntPtr c = (IntPtr)GCHandle.Alloc(d.Target);
@@ -481,7 +482,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jk* GcRootColorSpace_Assign (jk* a, ColorSpace t)
+    unsafe internal static gcroot_ColorSpace* GcRootColorSpace_Assign (gcroot_ColorSpace* a, ColorSpace t)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Target = (object)t;
@@ -496,14 +497,14 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootICCProfile_Destroy (jq* a)
+    unsafe internal static void GcRootICCProfile_Destroy (gcroot_ICCProfile* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Free();
         (*((int*)a)) = 0;
     }
 
-    unsafe internal static ICCProfile GcRootICCProfile_Target (jq* a)
+    unsafe internal static ICCProfile GcRootICCProfile_Target (gcroot_ICCProfile* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (ICCProfile)c.Target;
@@ -513,10 +514,10 @@ internal unsafe partial class Module1
     /// The new string goes at the position equal to the current count, and that position is
     /// returned.
     /// </summary>
-    unsafe internal static int StringArrayAdd (CStringArray* a, bt* newElement)
+    unsafe internal static int StringArrayAdd (CStringArray* a, CStringT* newElement)
     {
         var _Pos = (*((int*)a + 2));
-        cce(a, ((int)(_Pos)), newElement);
+        CStringArraySetAtGrow(a, ((int)(_Pos)), newElement);
         return (int)(_Pos);
     }
 
@@ -528,14 +529,14 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jq* GcRootICCProfile_Construct (jq* a)
+    unsafe internal static gcroot_ICCProfile* GcRootICCProfile_Construct (gcroot_ICCProfile* a)
     {
         IntPtr b = (IntPtr)GCHandle.Alloc((object)null);
         (*((int*)a)) = (int)b.ToPointer();
         return a;
     }
 
-    unsafe internal static jq* GcRootICCProfile_Construct (jq* a, jq* r)
+    unsafe internal static gcroot_ICCProfile* GcRootICCProfile_Construct (gcroot_ICCProfile* a, gcroot_ICCProfile* r)
     {
         GCHandle d = (GCHandle)new IntPtr(*((int*)r));
         IntPtr c = (IntPtr)GCHandle.Alloc(d.Target);
@@ -544,7 +545,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jq* GcRootICCProfile_Assign (jq* a, ICCProfile t)
+    unsafe internal static gcroot_ICCProfile* GcRootICCProfile_Assign (gcroot_ICCProfile* a, ICCProfile t)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Target = (object)t;
@@ -570,7 +571,7 @@ internal unsafe partial class Module1
     /// publishes an empty array. Each element is a 4-byte slot at index × 4 from the buffer in word
     /// 1.
     /// </summary>
-    unsafe internal static void SetLayoutSizeDescriptions (jr* arrDescriptions)
+    unsafe internal static void SetLayoutSizeDescriptions (CArray_CString* arrDescriptions)
     {
         int _Pos;
         var _Count = (*((int*)arrDescriptions + 2));
@@ -585,8 +586,8 @@ internal unsafe partial class Module1
                     AfxThrowInvalidArgException();
                     break;
                 }
-                bt* _At = (bt*)(_Pos * 4 + (*((int*)arrDescriptions + 1)));
-                _LayoutSizeDescriptionConverter_Descriptions_tmp.SetValue((object)(new string(cbr((bl*)_At))), ((int)(_Pos)));
+                CStringT* _At = (CStringT*)(_Pos * 4 + (*((int*)arrDescriptions + 1)));
+                _LayoutSizeDescriptionConverter_Descriptions_tmp.SetValue((object)(new string(CSimpleStringGetString((CSimpleStringT*)_At))), ((int)(_Pos)));
                 ++_Pos;
                 // The count is read again after each copy, and the bounds check above throws as
                 // soon as _Pos is outside it.
@@ -597,16 +598,16 @@ internal unsafe partial class Module1
         LayoutSizeDescriptionConverter.Descriptions = _LayoutSizeDescriptionConverter_Descriptions_tmp;
     }
 
-    unsafe internal static int DescriptionArrayGetCount (jr* a)
+    unsafe internal static int DescriptionArrayGetCount (CArray_CString* a)
         => (*((int*)a + 2));
 
     /// <summary>
     /// This returns the address of the slot, not a copy. An index outside [0, count) throws.
     /// </summary>
-    unsafe internal static bt* DescriptionArrayGetAt (jr* a, int nIndex)
+    unsafe internal static CStringT* DescriptionArrayGetAt (CArray_CString* a, int nIndex)
     {
         if (nIndex >= 0 && nIndex < (*((int*)a + 2)))
-            return (bt*)(nIndex * 4 + (*((int*)a + 1)));
+            return (CStringT*)(nIndex * 4 + (*((int*)a + 1)));
         AfxThrowInvalidArgException();
         return null;
     }
@@ -621,9 +622,9 @@ internal unsafe partial class Module1
         => a;
 
     /// <summary>
-    /// The wrapper is one word, its GCHandle. If azo throws, _IgnoredError stays false and the
-    /// finally frees the raw storage, so nothing leaks. On success the wrapper is kept and owned by
-    /// a. A null allocation stores null in a.
+    /// The wrapper is one word, its GCHandle. If CLibraryPSMailAPIWrapperConstruct throws,
+    /// _IgnoredError stays false and the finally frees the raw storage, so nothing leaks. On
+    /// success the wrapper is kept and owned by a. A null allocation stores null in a.
     /// </summary>
     unsafe internal static CLibraryPSMailAPI* CLibraryPSMailAPIConstruct (CLibraryPSMailAPI* a, ILibraryPSMailAPICallbackHandler* pCallbackHandler)
     {
@@ -632,7 +633,7 @@ internal unsafe partial class Module1
         CLibraryPSMailAPI_wrapper* _Result;
         try
         {
-            _Result = ((_Result_tmp != null) ? azo(_Result_tmp, pCallbackHandler) : null);
+            _Result = ((_Result_tmp != null) ? CLibraryPSMailAPIWrapperConstruct(_Result_tmp, pCallbackHandler) : null);
             _IgnoredError = true;
         }
         finally
@@ -686,8 +687,8 @@ internal unsafe partial class Module1
     /// The native string is copied into a new managed string. The caller keeps ownership of its
     /// buffer.
     /// </summary>
-    unsafe internal static void SetLanguageCode (bt* strLanguageCode)
-        => GLOBALS.LanguageCode = new string(cbr((bl*)strLanguageCode));
+    unsafe internal static void SetLanguageCode (CStringT* strLanguageCode)
+        => GLOBALS.LanguageCode = new string(CSimpleStringGetString((CSimpleStringT*)strLanguageCode));
 
     unsafe internal static void CLibraryPSMailAPIWrapperDestroy (CLibraryPSMailAPI_wrapper* a)
     {
@@ -697,7 +698,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jx* GcRootEventDispatcher_Construct (jx* a)
+    unsafe internal static gcroot_EventDispatcher_LibraryPSMailAPI* GcRootEventDispatcher_Construct (gcroot_EventDispatcher_LibraryPSMailAPI* a)
     {
         IntPtr b = (IntPtr)GCHandle.Alloc((object)null);
         (*((int*)a)) = (int)b.ToPointer();
@@ -705,7 +706,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootEventDispatcher_Destroy (jx* a)
+    unsafe internal static void GcRootEventDispatcher_Destroy (gcroot_EventDispatcher_LibraryPSMailAPI* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Free();
@@ -713,7 +714,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jx* GcRootEventDispatcher_Assign (jx* a, EventDispatcher_LibraryPSMailAPI t)
+    unsafe internal static gcroot_EventDispatcher_LibraryPSMailAPI* GcRootEventDispatcher_Assign (gcroot_EventDispatcher_LibraryPSMailAPI* a, EventDispatcher_LibraryPSMailAPI t)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Target = (object)t;
@@ -727,13 +728,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Word 0 is cleared before azw runs, so the copy starts from an empty wrapper pointer rather
-    /// than uninitialized memory.
+    /// Word 0 is cleared before CNotificationOperatorAssign runs, so the copy starts from an empty
+    /// wrapper pointer rather than uninitialized memory.
     /// </summary>
     unsafe internal static CNotification* CNotificationConstruct (CNotification* a, CNotification* b)
     {
         (*((int*)a)) = 0;
-        azw(a, b);
+        CNotificationOperatorAssign(a, b);
         return a;
     }
 
@@ -769,11 +770,11 @@ internal unsafe partial class Module1
 
     [ return: MarshalAs( UnmanagedType.U1 ) ]
     unsafe internal static bool CNotificationNotEquals (CNotification* a, CNotification* b)
-        => !azx(a, b);
+        => !CNotificationEquals(a, b);
 
     unsafe internal static CNotification* CNotificationAssign (CNotification* a, CNotification* b)
     {
-        azw(a, b);
+        CNotificationOperatorAssign(a, b);
         return a;
     }
 
@@ -781,22 +782,22 @@ internal unsafe partial class Module1
         => (CNotification_wrapper*)(*((int*)a));
 
     /// <summary>
-    /// ccc returns 0 only when the strings match. StringNotEquals tests the same result for
+    /// CStringCompare returns 0 only when the strings match. StringNotEquals tests the same result for
     /// non-zero.
     /// </summary>
     [ return: MarshalAs( UnmanagedType.U1 ) ]
-    unsafe internal static bool StringEquals (bt* str1, bt* str2)
-        => ccc(str1, cbr((bl*)str2)) == 0;
+    unsafe internal static bool StringEquals (CStringT* str1, CStringT* str2)
+        => CStringCompare(str1, CSimpleStringGetString((CSimpleStringT*)str2)) == 0;
 
     [DebuggerStepThrough]
-    unsafe internal static void GcRootNotification_Destroy (jy* a)
+    unsafe internal static void GcRootNotification_Destroy (gcroot_Notification* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Free();
         (*((int*)a)) = 0;
     }
 
-    unsafe internal static Notification GcRootNotification_Target (jy* a)
+    unsafe internal static Notification GcRootNotification_Target (gcroot_Notification* a)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         return (Notification)c.Target;
@@ -810,14 +811,14 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jy* GcRootNotification_Construct (jy* a)
+    unsafe internal static gcroot_Notification* GcRootNotification_Construct (gcroot_Notification* a)
     {
         IntPtr b = (IntPtr)GCHandle.Alloc((object)null);
         (*((int*)a)) = (int)b.ToPointer();
         return a;
     }
 
-    unsafe internal static jy* GcRootNotification_Construct (jy* a, jy* r)
+    unsafe internal static gcroot_Notification* GcRootNotification_Construct (gcroot_Notification* a, gcroot_Notification* r)
     {
         GCHandle d = (GCHandle)new IntPtr(*((int*)r));
         IntPtr c = (IntPtr)GCHandle.Alloc(d.Target);
@@ -826,7 +827,7 @@ internal unsafe partial class Module1
     }
 
     [DebuggerStepThrough]
-    unsafe internal static jy* GcRootNotification_Assign (jy* a, Notification t)
+    unsafe internal static gcroot_Notification* GcRootNotification_Assign (gcroot_Notification* a, Notification t)
     {
         GCHandle c = (GCHandle)new IntPtr(*((int*)a));
         c.Target = (object)t;

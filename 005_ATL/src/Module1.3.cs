@@ -12,7 +12,7 @@ using PelmeTec.Netherlands.Windows.Forms;
 
 internal partial class Module1
 {
-    internal static unsafe void SetPageSizeDescriptions(jr* arrDescriptions)
+    internal static unsafe void SetPageSizeDescriptions(CArray_CString* arrDescriptions)
     {
         int num = 0;
         // The native array keeps its element pointer at byte offset 4 and its count at offset 8.
@@ -31,8 +31,8 @@ internal partial class Module1
                     AfxThrowInvalidArgException();
                     break;
                 }
-                ATL.bt* pointer = (ATL.bt*)(num * 4 + *(int*)((byte*)arrDescriptions + 4));
-                array.SetValue(new string(cbr((ATL.bl*)pointer)), num);
+                ATL.CStringT* pointer = (ATL.CStringT*)(num * 4 + *(int*)((byte*)arrDescriptions + 4));
+                array.SetValue(new string(CSimpleStringGetString((ATL.CSimpleStringT*)pointer)), num);
                 num = num + 1;
                 // The count is read again on every pass, so the bounds check above always compares
                 // against the current size. The managed array keeps the size read before the loop.
@@ -59,7 +59,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void SetPaperTrayDescriptions(jr* arrDescriptions)
+    internal static unsafe void SetPaperTrayDescriptions(CArray_CString* arrDescriptions)
     {
         int num = 0;
         int num2 = *(int*)((byte*)arrDescriptions + 8);
@@ -73,8 +73,8 @@ internal partial class Module1
                     AfxThrowInvalidArgException();
                     break;
                 }
-                ATL.bt* pointer = (ATL.bt*)(num * 4 + *(int*)((byte*)arrDescriptions + 4));
-                array.SetValue(new string(cbr((ATL.bl*)pointer)), num);
+                ATL.CStringT* pointer = (ATL.CStringT*)(num * 4 + *(int*)((byte*)arrDescriptions + 4));
+                array.SetValue(new string(CSimpleStringGetString((ATL.CSimpleStringT*)pointer)), num);
                 num = num + 1;
                 num2 = *(int*)((byte*)arrDescriptions + 8);
             }
@@ -124,7 +124,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePluginLibraryHandle(jz* a)
+    internal unsafe static void FreePluginLibraryHandle(gcroot_PluginLibrary* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -134,7 +134,7 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static PluginLibrary GetPluginLibrary(jz* a)
+    internal unsafe static PluginLibrary GetPluginLibrary(gcroot_PluginLibrary* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -150,14 +150,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static jz* InitPluginLibraryHandle(jz* a)
+    internal unsafe static gcroot_PluginLibrary* InitPluginLibraryHandle(gcroot_PluginLibrary* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static jz* InitPluginLibraryHandle(jz* a, jz* r)
+    internal unsafe static gcroot_PluginLibrary* InitPluginLibraryHandle(gcroot_PluginLibrary* a, gcroot_PluginLibrary* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -166,7 +166,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static jz* SetPluginLibrary(jz* a, PluginLibrary t)
+    internal unsafe static gcroot_PluginLibrary* SetPluginLibrary(gcroot_PluginLibrary* a, PluginLibrary t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -198,7 +198,7 @@ internal partial class Module1
         PluginManager.Reload();
     }
 
-    internal unsafe static ka* InitPluginManagerHandle(ka* a, PluginManager t)
+    internal unsafe static gcroot_PluginManager* InitPluginManagerHandle(gcroot_PluginManager* a, PluginManager t)
     {
         // Unlike the other Init helpers, this allocates the handle directly with its target.
         // FreePluginManagerHandle must release it.
@@ -208,7 +208,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePluginManagerHandle(ka* a)
+    internal unsafe static void FreePluginManagerHandle(gcroot_PluginManager* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -219,13 +219,13 @@ internal partial class Module1
     internal unsafe static void ForwardToControlSite(CWinFormsControlSite* a, object p, EventArgs e)
     {
         // The incoming pointer is 236 bytes into the site object. Subtracting 236 gives the start
-        // of the object that ccp expects.
-        ccp((CWinFormsControlSite*)((byte*)a - 236));
+        // of the object that CWinFormsControlSiteOnHandleCreated expects.
+        CWinFormsControlSiteOnHandleCreated((CWinFormsControlSite*)((byte*)a - 236));
     }
 
     internal unsafe static void ForwardToOleControlSite(CWinFormsControlSite* a, object p, EventArgs e)
     {
-        cco((COleControlSite*)((byte*)a - 236));
+        COleControlSiteDetachWindow((COleControlSite*)((byte*)a - 236));
     }
 
     internal unsafe static void SetCreationInfoHandle(CControlCreationInfoEx* a, object p, CControlCreationInfo.HandleKind hk)
@@ -260,7 +260,7 @@ internal partial class Module1
         // The base part is initialised before the handle is placed at offset 4.
         // DestroyCreationInfo frees that handle and zeroes the field, so each construct needs
         // exactly one destroy.
-        ccn((CControlCreationInfo*)a);
+        CControlCreationInfoConstruct((CControlCreationInfo*)a);
         IntPtr value = (IntPtr)GCHandle.Alloc(null);
         *(int*)((byte*)a + 4) = (int)value;
         return a;
@@ -280,9 +280,10 @@ internal partial class Module1
 
     internal unsafe static CPropertyGridEx* ConstructPropertyGrid(CPropertyGridEx* a)
     {
-        // The 8-byte wrapper is allocated first and then initialised by bdt. The flag is set only
-        // after bdt returns. If bdt throws, the finally block releases the raw memory, and nothing
-        // is stored in the slot.
+        // The 8-byte wrapper is allocated first and then initialised by
+        // CPropertyGridExWrapperConstruct. The flag is set only after
+        // CPropertyGridExWrapperConstruct returns. If CPropertyGridExWrapperConstruct throws, the
+        // finally block releases the raw memory, and nothing is stored in the slot.
         CPropertyGridEx_wrapper* ptr = (CPropertyGridEx_wrapper*)@new(8u);
         CPropertyGridEx_wrapper* ptr2;
         bool flag = false;
@@ -290,7 +291,7 @@ internal partial class Module1
         {
             if (ptr != null)
             {
-                ptr2 = bdt(ptr);
+                ptr2 = CPropertyGridExWrapperConstruct(ptr);
                 flag = true;
             }
             else
@@ -315,14 +316,14 @@ internal partial class Module1
         CPropertyGridEx_wrapper* ptr = (CPropertyGridEx_wrapper*)*(void**)a;
         if (ptr != null)
         {
-            bdu(ptr);
+            CPropertyGridExWrapperDestroy(ptr);
             delete((void*)ptr);
         }
     }
 
     internal unsafe static void* DeletePropertyGridWrapper(CPropertyGridEx_wrapper* a, uint flags)
     {
-        bdu(a);
+        CPropertyGridExWrapperDestroy(a);
         if ((flags & 1U) != 0U)
         {
             delete((void*)a);
@@ -361,14 +362,14 @@ internal partial class Module1
         return propertyGridEx.ProcessTab(flag) ? 1 : 0;
     }
 
-    internal unsafe static CWinFormsEventsHelper GetEventsHelper(kf* a)
+    internal unsafe static CWinFormsEventsHelper GetEventsHelper(gcroot_CWinFormsEventsHelper* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
         return (CWinFormsEventsHelper)gchandle.Target;
     }
 
-    internal unsafe static CWinFormsEventsHelper DereferenceEventsHelper(kf* a)
+    internal unsafe static CWinFormsEventsHelper DereferenceEventsHelper(gcroot_CWinFormsEventsHelper* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -376,7 +377,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePropertyGridDispatcherHandle(kh* a)
+    internal unsafe static void FreePropertyGridDispatcherHandle(gcroot_EventDispatcher_PropertyGridEx* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -384,7 +385,7 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static EventDispatcher_PropertyGridEx GetPropertyGridDispatcher(kh* a)
+    internal unsafe static EventDispatcher_PropertyGridEx GetPropertyGridDispatcher(gcroot_EventDispatcher_PropertyGridEx* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -392,7 +393,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePropertiesHandle(ki* a)
+    internal unsafe static void FreePropertiesHandle(gcroot_PropertiesBase* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -400,14 +401,14 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static PropertiesBase GetProperties(ki* a)
+    internal unsafe static PropertiesBase GetProperties(gcroot_PropertiesBase* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
         return (PropertiesBase)gchandle.Target;
     }
 
-    internal unsafe static PropertyGridEx GetPropertyGridControl(kj* a)
+    internal unsafe static PropertyGridEx GetPropertyGridControl(CWinFormsControl_PropertyGridEx* a)
     {
         PropertyGridEx propertyGridEx = null;
         CWinFormsControlSite* ptr = *(CWinFormsControlSite**)((byte*)a + 80);
@@ -418,12 +419,12 @@ internal partial class Module1
         return propertyGridEx;
     }
 
-    internal unsafe static int GetElementCount(ke* a)
+    internal unsafe static int GetElementCount(CArray_CPropertiesBasePtr* a)
     {
         return *(int*)((byte*)a + 8);
     }
 
-    internal unsafe static CPropertiesBase** GetElementAt(ke* a, int nIndex)
+    internal unsafe static CPropertiesBase** GetElementAt(CArray_CPropertiesBasePtr* a, int nIndex)
     {
         // The index must be in 0..count-1. The return value is the address of the element slot
         // (element pointer + index × 4), not the element itself.
@@ -438,7 +439,7 @@ internal partial class Module1
 
     internal unsafe static void* DeleteControlSiteOrWnd(COleControlSiteOrWnd* a, uint flags)
     {
-        ccg(a);
+        COleControlSiteOrWndDestroy(a);
         if ((flags & 1U) != 0U)
         {
             delete((void*)a);
@@ -446,7 +447,7 @@ internal partial class Module1
         return (void*)a;
     }
 
-    internal unsafe static HWND__* GetPropertyGridHandle(kj* a)
+    internal unsafe static HWND__* GetPropertyGridHandle(CWinFormsControl_PropertyGridEx* a)
     {
         PropertyGridEx propertyGridEx = null;
         CWinFormsControlSite* ptr = *(CWinFormsControlSite**)((byte*)a + 80);
@@ -457,9 +458,9 @@ internal partial class Module1
         return (HWND__*)(void*)propertyGridEx.Handle;
     }
 
-    internal unsafe static int CreatePropertyGridControl(kj* a, uint dwStyle, tagRECT* rect, CWnd* pParentWnd, int nID)
+    internal unsafe static int CreatePropertyGridControl(CWinFormsControl_PropertyGridEx* a, uint dwStyle, tagRECT* rect, CWnd* pParentWnd, int nID)
     {
-        return bdg(a, typeof(PropertyGridEx), dwStyle, rect, pParentWnd, nID);
+        return CreateManagedControl(a, typeof(PropertyGridEx), dwStyle, rect, pParentWnd, nID);
     }
 
     internal unsafe static CSize* GetRectSize(CRect* a, CSize* b)
@@ -518,20 +519,20 @@ internal partial class Module1
         return a;
     }
 
-    internal unsafe static kj* GetPropertyGridWindow(CPropertyGridEx_wrapper* a)
+    internal unsafe static CWinFormsControl_PropertyGridEx* GetPropertyGridWindow(CPropertyGridEx_wrapper* a)
     {
-        return *(kj**)a;
+        return *(CWinFormsControl_PropertyGridEx**)a;
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kh* InitPropertyGridDispatcherHandle(kh* a)
+    internal unsafe static gcroot_EventDispatcher_PropertyGridEx* InitPropertyGridDispatcherHandle(gcroot_EventDispatcher_PropertyGridEx* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static kh* InitPropertyGridDispatcherHandle(kh* a, kh* r)
+    internal unsafe static gcroot_EventDispatcher_PropertyGridEx* InitPropertyGridDispatcherHandle(gcroot_EventDispatcher_PropertyGridEx* a, gcroot_EventDispatcher_PropertyGridEx* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -540,7 +541,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kh* SetPropertyGridDispatcher(kh* a, EventDispatcher_PropertyGridEx t)
+    internal unsafe static gcroot_EventDispatcher_PropertyGridEx* SetPropertyGridDispatcher(gcroot_EventDispatcher_PropertyGridEx* a, EventDispatcher_PropertyGridEx t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -548,26 +549,26 @@ internal partial class Module1
         return a;
     }
 
-    internal unsafe static void SerializePropertiesArray(kr* a, CArchive* ar)
+    internal unsafe static void SerializePropertiesArray(CPropertiesArray* a, CArchive* ar)
     {
         // When storing, the count goes out first. When loading, the count is read and the array is
         // resized to it before the elements are read in, so the element pointer and count read
         // below reflect the new size.
         if ((*(uint*)((byte*)ar + 24) & 1U) == 0U)
         {
-            ccr(ar, (uint)*(int*)((byte*)a + 8));
+            CArchiveWriteCount(ar, (uint)*(int*)((byte*)a + 8));
         }
         else
         {
-            uint count = ccq(ar);
-            beh(a, (int)count, -1);
+            uint count = CArchiveReadCount(ar);
+            CPropertiesArraySetSize(a, (int)count, -1);
         }
         SerializeElements(ar, *(CPropertiesBase***)((byte*)a + 4), *(int*)((byte*)a + 8));
     }
 
-    internal unsafe static void DestroyPropertyGridWindow(kj* a)
+    internal unsafe static void DestroyPropertyGridWindow(CWinFormsControl_PropertyGridEx* a)
     {
-        ccv((CWnd*)a);
+        CWndDestroy((CWnd*)a);
     }
 
     internal unsafe static void SerializeElements(CArchive* ar, CPropertiesBase** pElements, int nCount)
@@ -602,7 +603,7 @@ internal partial class Module1
                     {
                         num2 = 536870911U;
                     }
-                    ccu(ar, (void*)ptr, num2 * 4U);
+                    CArchiveWrite(ar, (void*)ptr, num2 * 4U);
                     num -= num2;
                     ptr = (CPropertiesBase**)((byte*)ptr + (int)(num2 * 4U));
                 }
@@ -629,7 +630,7 @@ internal partial class Module1
                     uint num4 = num3 * 4U;
                     // A short read throws an archive exception instead of leaving the rest of the
                     // buffer unfilled.
-                    if (cct(ar, (void*)ptr2, num4) != num4)
+                    if (CArchiveRead(ar, (void*)ptr2, num4) != num4)
                     {
                         AfxThrowArchiveException(3, 0);
                         break;
@@ -666,7 +667,7 @@ internal partial class Module1
     {
         // Anything short of the requested byte count throws, so callers never see a partial
         // buffer.
-        if (cct(a, lpBuf, nCount) != nCount)
+        if (CArchiveRead(a, lpBuf, nCount) != nCount)
         {
             AfxThrowArchiveException(3, 0);
         }
@@ -683,16 +684,16 @@ internal partial class Module1
         CPsmPlugin_wrapper* ptr = (CPsmPlugin_wrapper*)*(void**)a;
         if (ptr != null)
         {
-            // bgc releases the wrapper's contents before its memory is deleted. A null wrapper is
-            // skipped.
-            bgc(ptr);
+            // CPsmPluginWrapperDestroy releases the wrapper's contents before its memory is
+            // deleted. A null wrapper is skipped.
+            CPsmPluginWrapperDestroy(ptr);
             delete((void*)ptr);
         }
     }
 
     internal unsafe static void* DeletePsmPluginWrapper(CPsmPlugin_wrapper* a, uint flags)
     {
-        bgc(a);
+        CPsmPluginWrapperDestroy(a);
         if ((flags & 1U) != 0U)
         {
             delete((void*)a);
@@ -707,16 +708,16 @@ internal partial class Module1
 
     internal unsafe static void SetCallbackHandler(CPsmPlugin* a, IPsmPluginCallbackHandler* pCallbackHandler)
     {
-        bgf((CPsmPlugin_wrapper*)*(void**)a, pCallbackHandler);
+        CPsmPluginWrapperSetCallbackHandler((CPsmPlugin_wrapper*)*(void**)a, pCallbackHandler);
     }
 
     internal unsafe static void CallPsmPluginWrapper(CPsmPlugin* a)
     {
-        bgg((CPsmPlugin_wrapper*)*(void**)a);
+        CPsmPluginWrapperCall((CPsmPlugin_wrapper*)*(void**)a);
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePsmPluginHandle(kv* a)
+    internal unsafe static void FreePsmPluginHandle(gcroot_PsmPlugin* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -724,14 +725,14 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static PsmPlugin GetPsmPlugin(kv* a)
+    internal unsafe static PsmPlugin GetPsmPlugin(gcroot_PsmPlugin* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
         return (PsmPlugin)gchandle.Target;
     }
 
-    internal unsafe static PsmPlugin DereferencePsmPlugin(kv* a)
+    internal unsafe static PsmPlugin DereferencePsmPlugin(gcroot_PsmPlugin* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -749,14 +750,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kv* InitPsmPluginHandle(kv* a)
+    internal unsafe static gcroot_PsmPlugin* InitPsmPluginHandle(gcroot_PsmPlugin* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static kv* InitPsmPluginHandle(kv* a, kv* r)
+    internal unsafe static gcroot_PsmPlugin* InitPsmPluginHandle(gcroot_PsmPlugin* a, gcroot_PsmPlugin* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -765,7 +766,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kv* SetPsmPlugin(kv* a, PsmPlugin t)
+    internal unsafe static gcroot_PsmPlugin* SetPsmPlugin(gcroot_PsmPlugin* a, PsmPlugin t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -774,14 +775,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kw* InitPsmPluginDispatcherHandle(kw* a)
+    internal unsafe static gcroot_EventDispatcher_PsmPlugin* InitPsmPluginDispatcherHandle(gcroot_EventDispatcher_PsmPlugin* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static kw* InitPsmPluginDispatcherHandle(kw* a, kw* r)
+    internal unsafe static gcroot_EventDispatcher_PsmPlugin* InitPsmPluginDispatcherHandle(gcroot_EventDispatcher_PsmPlugin* a, gcroot_EventDispatcher_PsmPlugin* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -790,7 +791,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreePsmPluginDispatcherHandle(kw* a)
+    internal unsafe static void FreePsmPluginDispatcherHandle(gcroot_EventDispatcher_PsmPlugin* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -799,7 +800,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kw* SetPsmPluginDispatcher(kw* a, EventDispatcher_PsmPlugin t)
+    internal unsafe static gcroot_EventDispatcher_PsmPlugin* SetPsmPluginDispatcher(gcroot_EventDispatcher_PsmPlugin* a, EventDispatcher_PsmPlugin t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -807,7 +808,7 @@ internal partial class Module1
         return a;
     }
 
-    internal unsafe static EventDispatcher_PsmPlugin GetPsmPluginDispatcher(kw* a)
+    internal unsafe static EventDispatcher_PsmPlugin GetPsmPluginDispatcher(gcroot_EventDispatcher_PsmPlugin* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -825,7 +826,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeSeperationHandle(ky* a)
+    internal unsafe static void FreeSeperationHandle(gcroot_Seperation* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -833,14 +834,14 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static Seperation GetSeperation(ky* a)
+    internal unsafe static Seperation GetSeperation(gcroot_Seperation* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
         return (Seperation)gchandle.Target;
     }
 
-    internal unsafe static Seperation DereferenceSeperation(ky* a)
+    internal unsafe static Seperation DereferenceSeperation(gcroot_Seperation* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -856,14 +857,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ky* InitSeperationHandle(ky* a)
+    internal unsafe static gcroot_Seperation* InitSeperationHandle(gcroot_Seperation* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static ky* InitSeperationHandle(ky* a, ky* r)
+    internal unsafe static gcroot_Seperation* InitSeperationHandle(gcroot_Seperation* a, gcroot_Seperation* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -872,7 +873,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static ky* SetSeperation(ky* a, Seperation t)
+    internal unsafe static gcroot_Seperation* SetSeperation(gcroot_Seperation* a, Seperation t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -913,7 +914,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeObjectHandle(kc* a)
+    internal unsafe static void FreeObjectHandle(gcroot_Object* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -921,7 +922,7 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static object GetObject(kc* a)
+    internal unsafe static object GetObject(gcroot_Object* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -937,14 +938,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kc* InitObjectHandle(kc* a)
+    internal unsafe static gcroot_Object* InitObjectHandle(gcroot_Object* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;
     }
 
     [SpecialName]
-    internal unsafe static kc* InitObjectHandle(kc* a, kc* r)
+    internal unsafe static gcroot_Object* InitObjectHandle(gcroot_Object* a, gcroot_Object* r)
     {
         IntPtr value = new IntPtr(*(void**)r);
         GCHandle gchandle = (GCHandle)value;
@@ -953,7 +954,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kc* SetObject(kc* a, object t)
+    internal unsafe static gcroot_Object* SetObject(gcroot_Object* a, object t)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -969,9 +970,9 @@ internal partial class Module1
 
     internal unsafe static void* DeleteTiffEps(CTiffEps* a, uint flags)
     {
-        // bib runs the cleanup first. Bit 0 of flags then decides whether the memory is deleted
-        // too.
-        bib(a);
+        // CTiffEpsDestroy runs the cleanup first. Bit 0 of flags then decides whether the memory is
+        // deleted too.
+        CTiffEpsDestroy(a);
         if ((flags & 1U) != 0U)
         {
             delete((void*)a);
@@ -990,7 +991,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static void FreeTiffEpsHandle(kz* a)
+    internal unsafe static void FreeTiffEpsHandle(gcroot_TiffEps* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -998,7 +999,7 @@ internal partial class Module1
         *(void**)a = null;
     }
 
-    internal unsafe static TiffEps GetTiffEps(kz* a)
+    internal unsafe static TiffEps GetTiffEps(gcroot_TiffEps* a)
     {
         IntPtr value = new IntPtr(*(void**)a);
         GCHandle gchandle = (GCHandle)value;
@@ -1019,7 +1020,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal unsafe static kz* InitTiffEpsHandle(kz* a)
+    internal unsafe static gcroot_TiffEps* InitTiffEpsHandle(gcroot_TiffEps* a)
     {
         *(void**)a = (void*)((IntPtr)GCHandle.Alloc(null));
         return a;

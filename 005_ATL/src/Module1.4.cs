@@ -10,7 +10,7 @@ using PelmeTec.Netherlands.PrintShopMail60.Properties;
 internal partial class Module1
 {
 [SpecialName]
-internal unsafe static kz* TiffEpsRootConstruct(kz* a, kz* r)
+internal unsafe static gcroot_TiffEps* TiffEpsRootConstruct(gcroot_TiffEps* a, gcroot_TiffEps* r)
 {
     // This is copy construction. It allocates a second handle to the same target instead of
     // sharing the handle in r, so each copy frees its own handle and freeing one leaves the other
@@ -23,7 +23,7 @@ internal unsafe static kz* TiffEpsRootConstruct(kz* a, kz* r)
 }
 
 [DebuggerStepThrough]
-internal unsafe static kz* TiffEpsRootSet(kz* a, PelmeTec.Netherlands.Drawing.TiffEps t)
+internal unsafe static gcroot_TiffEps* TiffEpsRootSet(gcroot_TiffEps* a, PelmeTec.Netherlands.Drawing.TiffEps t)
 {
     // Set retargets the existing handle in place. No handle is allocated or freed, so the value in
     // the slot does not change.
@@ -43,8 +43,9 @@ internal unsafe static CDataFieldProperties* CDataFieldPropertiesConstruct(CData
     // Twelve bytes give three 4-byte slots. The event code reads the property handle at offset 4
     // and the dispatcher handle at offset 8.
     CDataFieldProperties_wrapper* ptr = (CDataFieldProperties_wrapper*)@new(12u);
-    // flag becomes true only when initialisation returns normally. If bjh throws, the finally
-    // block frees the raw allocation so it does not leak.
+    // flag becomes true only when initialisation returns normally. If
+    // CDataFieldPropertiesWrapperConstruct throws, the finally block frees the raw allocation so it
+    // does not leak.
     bool flag = false;
     CDataFieldProperties_wrapper* wrapper;
 
@@ -54,7 +55,7 @@ internal unsafe static CDataFieldProperties* CDataFieldPropertiesConstruct(CData
         // CPropertiesBaseDestruct later ignores.
         if (ptr != null)
         {
-            wrapper = bjh(ptr);
+            wrapper = CDataFieldPropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -87,10 +88,10 @@ internal unsafe static CDataFieldProperties_wrapper* CDataFieldPropertiesGetWrap
 
 internal unsafe static void CDataFieldPropertiesSetCallbackHandler(CDataFieldProperties* a, IDataFieldPropertiesCallbackHandler* pCallbackHandler)
 {
-    bjl((CDataFieldProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CDataFieldPropertiesWrapperSetCallbackHandler((CDataFieldProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void DataFieldPropertiesRootFree(la* a)
+internal unsafe static void DataFieldPropertiesRootFree(gcroot_DataFieldProperties* a)
 {
     // Free releases the handle and zeroes the slot. A later Get or Free on this slot fails,
     // because a zero value cannot be converted back to a GCHandle.
@@ -100,7 +101,7 @@ internal unsafe static void DataFieldPropertiesRootFree(la* a)
     *(int*)a = 0;
 }
 
-internal unsafe static DataFieldProperties DataFieldPropertiesRootGet(la* a)
+internal unsafe static DataFieldProperties DataFieldPropertiesRootGet(gcroot_DataFieldProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -108,7 +109,7 @@ internal unsafe static DataFieldProperties DataFieldPropertiesRootGet(la* a)
     return (DataFieldProperties)gCHandle.Target;
 }
 [DebuggerStepThrough]
-internal unsafe static lc* PropertiesBaseDispatcherRootSet(lc* a, EventDispatcher_PropertiesBase t)
+internal unsafe static gcroot_EventDispatcher_PropertiesBase* PropertiesBaseDispatcherRootSet(gcroot_EventDispatcher_PropertiesBase* a, EventDispatcher_PropertiesBase t)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -116,14 +117,14 @@ internal unsafe static lc* PropertiesBaseDispatcherRootSet(lc* a, EventDispatche
     return a;
 }
 
-internal unsafe static EventDispatcher_PropertiesBase PropertiesBaseDispatcherRootGet(lc* a)
+internal unsafe static EventDispatcher_PropertiesBase PropertiesBaseDispatcherRootGet(gcroot_EventDispatcher_PropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (EventDispatcher_PropertiesBase)gCHandle.Target;
 }
 
-internal unsafe static la* DataFieldPropertiesRootAlloc(la* a, DataFieldProperties t)
+internal unsafe static gcroot_DataFieldProperties* DataFieldPropertiesRootAlloc(gcroot_DataFieldProperties* a, DataFieldProperties t)
 {
     // GCHandle.Alloc with the default Normal type keeps t alive while native code holds the slot,
     // without pinning it. The handle is stored as a 32-bit int, so the layout assumes 4-byte
@@ -133,14 +134,14 @@ internal unsafe static la* DataFieldPropertiesRootAlloc(la* a, DataFieldProperti
     return a;
 }
 
-internal unsafe static lb* DataFieldDispatcherRootAlloc(lb* a, EventDispatcher_DataFieldProperties t)
+internal unsafe static gcroot_EventDispatcher_DataFieldProperties* DataFieldDispatcherRootAlloc(gcroot_EventDispatcher_DataFieldProperties* a, EventDispatcher_DataFieldProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void DataFieldDispatcherRootFree(lb* a)
+internal unsafe static void DataFieldDispatcherRootFree(gcroot_EventDispatcher_DataFieldProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -148,7 +149,7 @@ internal unsafe static void DataFieldDispatcherRootFree(lb* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_DataFieldProperties DataFieldDispatcherRootGet(lb* a)
+internal unsafe static EventDispatcher_DataFieldProperties DataFieldDispatcherRootGet(gcroot_EventDispatcher_DataFieldProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -170,7 +171,7 @@ internal unsafe static CLayoutProperties* CLayoutPropertiesConstruct(CLayoutProp
     {
         if (ptr != null)
         {
-            wrapper = bkx(ptr);
+            wrapper = CLayoutPropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -201,10 +202,10 @@ internal unsafe static CLayoutProperties_wrapper* CLayoutPropertiesGetWrapper(CL
 
 internal unsafe static void CLayoutPropertiesSetCallbackHandler(CLayoutProperties* a, ILayoutPropertiesCallbackHandler* pCallbackHandler)
 {
-    blb((CLayoutProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CLayoutPropertiesWrapperSetCallbackHandler((CLayoutProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void LayoutPropertiesRootFree(le* a)
+internal unsafe static void LayoutPropertiesRootFree(gcroot_LayoutProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -212,28 +213,28 @@ internal unsafe static void LayoutPropertiesRootFree(le* a)
     *(int*)a = 0;
 }
 
-internal unsafe static LayoutProperties LayoutPropertiesRootGet(le* a)
+internal unsafe static LayoutProperties LayoutPropertiesRootGet(gcroot_LayoutProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (LayoutProperties)gCHandle.Target;
 }
 
-internal unsafe static le* LayoutPropertiesRootAlloc(le* a, LayoutProperties t)
+internal unsafe static gcroot_LayoutProperties* LayoutPropertiesRootAlloc(gcroot_LayoutProperties* a, LayoutProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static lf* LayoutDispatcherRootAlloc(lf* a, EventDispatcher_LayoutProperties t)
+internal unsafe static gcroot_EventDispatcher_LayoutProperties* LayoutDispatcherRootAlloc(gcroot_EventDispatcher_LayoutProperties* a, EventDispatcher_LayoutProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void LayoutDispatcherRootFree(lf* a)
+internal unsafe static void LayoutDispatcherRootFree(gcroot_EventDispatcher_LayoutProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -241,7 +242,7 @@ internal unsafe static void LayoutDispatcherRootFree(lf* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_LayoutProperties LayoutDispatcherRootGet(lf* a)
+internal unsafe static EventDispatcher_LayoutProperties LayoutDispatcherRootGet(gcroot_EventDispatcher_LayoutProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -260,22 +261,23 @@ internal unsafe static CPropertiesBase* CPropertiesBaseConstruct(CPropertiesBase
 internal unsafe static void CPropertiesBaseDestruct(CPropertiesBase* a)
 {
     CPropertiesBase_wrapper* ptr = (CPropertiesBase_wrapper*)(*(int*)a);
-    // The null check covers objects whose wrapper allocation failed. bly cleans up the wrapper
-    // before its memory is released.
+    // The null check covers objects whose wrapper allocation failed. CPropertiesBaseWrapperDestroy
+    // cleans up the wrapper before its memory is released.
     if (ptr != null)
     {
-        bly(ptr);
+        CPropertiesBaseWrapperDestroy(ptr);
         delete(ptr);
     }
 }
 
 /// <summary>
-/// The low bit of b decides whether storage is freed after cleanup. With b = 1, bly runs and the
-/// wrapper is deleted. With b = 0, only bly runs. The pointer is returned either way.
+/// The low bit of b decides whether storage is freed after cleanup. With b = 1,
+/// CPropertiesBaseWrapperDestroy runs and the wrapper is deleted. With b = 0, only
+/// CPropertiesBaseWrapperDestroy runs. The pointer is returned either way.
 /// </summary>
 internal unsafe static void* CPropertiesBaseWrapperDelete(CPropertiesBase_wrapper* a, uint b)
 {
-    bly(a);
+    CPropertiesBaseWrapperDestroy(a);
     if ((b & 1u) != 0)
     {
         delete(a);
@@ -288,7 +290,7 @@ internal unsafe static CPropertiesBase_wrapper* CPropertiesBaseGetWrapper(CPrope
     return (CPropertiesBase_wrapper*)(*(int*)a);
 }
 
-internal unsafe static PropertiesBase PropertiesBaseRootGet(ki* a)
+internal unsafe static PropertiesBase PropertiesBaseRootGet(gcroot_PropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -359,7 +361,7 @@ internal unsafe static void PropertiesBaseWrapperDetachEvents(CPropertiesBase_wr
     gCHandle.Target = null;
 }
 [DebuggerStepThrough]
-internal unsafe static ki* PropertiesBaseRootConstruct(ki* a)
+internal unsafe static gcroot_PropertiesBase* PropertiesBaseRootConstruct(gcroot_PropertiesBase* a)
 {
     // Allocates a handle with a null target so the slot is valid before PropertiesBaseRootSet
     // fills it. The empty handle still has to be freed.
@@ -369,7 +371,7 @@ internal unsafe static ki* PropertiesBaseRootConstruct(ki* a)
 }
 
 [SpecialName]
-internal unsafe static ki* PropertiesBaseRootConstruct(ki* a, ki* r)
+internal unsafe static gcroot_PropertiesBase* PropertiesBaseRootConstruct(gcroot_PropertiesBase* a, gcroot_PropertiesBase* r)
 {
     IntPtr intPtr = new IntPtr(*(int*)r);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -379,7 +381,7 @@ internal unsafe static ki* PropertiesBaseRootConstruct(ki* a, ki* r)
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static ki* PropertiesBaseRootSet(ki* a, PropertiesBase t)
+internal unsafe static gcroot_PropertiesBase* PropertiesBaseRootSet(gcroot_PropertiesBase* a, PropertiesBase t)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -387,7 +389,7 @@ internal unsafe static ki* PropertiesBaseRootSet(ki* a, PropertiesBase t)
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static lc* PropertiesBaseDispatcherRootConstruct(lc* a)
+internal unsafe static gcroot_EventDispatcher_PropertiesBase* PropertiesBaseDispatcherRootConstruct(gcroot_EventDispatcher_PropertiesBase* a)
 {
     // Allocates an empty handle that PropertiesBaseDispatcherRootSet fills later. It still needs
     // PropertiesBaseDispatcherRootFree.
@@ -397,7 +399,7 @@ internal unsafe static lc* PropertiesBaseDispatcherRootConstruct(lc* a)
 }
 
 [SpecialName]
-internal unsafe static lc* PropertiesBaseDispatcherRootConstruct(lc* a, lc* r)
+internal unsafe static gcroot_EventDispatcher_PropertiesBase* PropertiesBaseDispatcherRootConstruct(gcroot_EventDispatcher_PropertiesBase* a, gcroot_EventDispatcher_PropertiesBase* r)
 {
     IntPtr intPtr = new IntPtr(*(int*)r);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -407,7 +409,7 @@ internal unsafe static lc* PropertiesBaseDispatcherRootConstruct(lc* a, lc* r)
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void PropertiesBaseDispatcherRootFree(lc* a)
+internal unsafe static void PropertiesBaseDispatcherRootFree(gcroot_EventDispatcher_PropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -430,7 +432,7 @@ internal unsafe static CRegionalSettingsProperties* CRegionalSettingsPropertiesC
     {
         if (ptr != null)
         {
-            wrapper = bod(ptr);
+            wrapper = CRegionalSettingsPropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -461,10 +463,10 @@ internal unsafe static CRegionalSettingsProperties_wrapper* CRegionalSettingsPro
 
 internal unsafe static void CRegionalSettingsPropertiesSetCallbackHandler(CRegionalSettingsProperties* a, IRegionalSettingsPropertiesCallbackHandler* pCallbackHandler)
 {
-    boh((CRegionalSettingsProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CRegionalSettingsPropertiesWrapperSetCallbackHandler((CRegionalSettingsProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void RegionalSettingsPropertiesRootFree(lg* a)
+internal unsafe static void RegionalSettingsPropertiesRootFree(gcroot_RegionalSettingsProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -472,28 +474,28 @@ internal unsafe static void RegionalSettingsPropertiesRootFree(lg* a)
     *(int*)a = 0;
 }
 
-internal unsafe static RegionalSettingsProperties RegionalSettingsPropertiesRootGet(lg* a)
+internal unsafe static RegionalSettingsProperties RegionalSettingsPropertiesRootGet(gcroot_RegionalSettingsProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (RegionalSettingsProperties)gCHandle.Target;
 }
 
-internal unsafe static lg* RegionalSettingsPropertiesRootAlloc(lg* a, RegionalSettingsProperties t)
+internal unsafe static gcroot_RegionalSettingsProperties* RegionalSettingsPropertiesRootAlloc(gcroot_RegionalSettingsProperties* a, RegionalSettingsProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static lh* RegionalSettingsDispatcherRootAlloc(lh* a, EventDispatcher_RegionalSettingsProperties t)
+internal unsafe static gcroot_EventDispatcher_RegionalSettingsProperties* RegionalSettingsDispatcherRootAlloc(gcroot_EventDispatcher_RegionalSettingsProperties* a, EventDispatcher_RegionalSettingsProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void RegionalSettingsDispatcherRootFree(lh* a)
+internal unsafe static void RegionalSettingsDispatcherRootFree(gcroot_EventDispatcher_RegionalSettingsProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -501,7 +503,7 @@ internal unsafe static void RegionalSettingsDispatcherRootFree(lh* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_RegionalSettingsProperties RegionalSettingsDispatcherRootGet(lh* a)
+internal unsafe static EventDispatcher_RegionalSettingsProperties RegionalSettingsDispatcherRootGet(gcroot_EventDispatcher_RegionalSettingsProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -523,7 +525,7 @@ internal unsafe static CImageObjectProperties* CImageObjectPropertiesConstruct(C
     {
         if (ptr != null)
         {
-            wrapper = bqg(ptr);
+            wrapper = CImageObjectPropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -556,10 +558,10 @@ internal unsafe static CImageObjectProperties_wrapper* CImageObjectPropertiesGet
 
 internal unsafe static void CImageObjectPropertiesSetCallbackHandler(CImageObjectProperties* a, IImageObjectPropertiesCallbackHandler* pCallbackHandler)
 {
-    bqk((CImageObjectProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CImageObjectPropertiesWrapperSetCallbackHandler((CImageObjectProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void ImageObjectPropertiesRootFree(lj* a)
+internal unsafe static void ImageObjectPropertiesRootFree(gcroot_ImageObjectProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -567,28 +569,28 @@ internal unsafe static void ImageObjectPropertiesRootFree(lj* a)
     *(int*)a = 0;
 }
 
-internal unsafe static ImageObjectProperties ImageObjectPropertiesRootGet(lj* a)
+internal unsafe static ImageObjectProperties ImageObjectPropertiesRootGet(gcroot_ImageObjectProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (ImageObjectProperties)gCHandle.Target;
 }
 
-internal unsafe static lj* ImageObjectPropertiesRootAlloc(lj* a, ImageObjectProperties t)
+internal unsafe static gcroot_ImageObjectProperties* ImageObjectPropertiesRootAlloc(gcroot_ImageObjectProperties* a, ImageObjectProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static ll* ImageObjectDispatcherRootAlloc(ll* a, EventDispatcher_ImageObjectProperties t)
+internal unsafe static gcroot_EventDispatcher_ImageObjectProperties* ImageObjectDispatcherRootAlloc(gcroot_EventDispatcher_ImageObjectProperties* a, EventDispatcher_ImageObjectProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void ImageObjectDispatcherRootFree(ll* a)
+internal unsafe static void ImageObjectDispatcherRootFree(gcroot_EventDispatcher_ImageObjectProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -596,7 +598,7 @@ internal unsafe static void ImageObjectDispatcherRootFree(ll* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_ImageObjectProperties ImageObjectDispatcherRootGet(ll* a)
+internal unsafe static EventDispatcher_ImageObjectProperties ImageObjectDispatcherRootGet(gcroot_EventDispatcher_ImageObjectProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -618,7 +620,7 @@ internal unsafe static CPDFPageProperties* CPDFPagePropertiesConstruct(CPDFPageP
     {
         if (ptr != null)
         {
-            wrapper = bre(ptr);
+            wrapper = CPDFPagePropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -649,10 +651,10 @@ internal unsafe static CPDFPageProperties_wrapper* CPDFPagePropertiesGetWrapper(
 
 internal unsafe static void CPDFPagePropertiesSetCallbackHandler(CPDFPageProperties* a, IPDFPagePropertiesCallbackHandler* pCallbackHandler)
 {
-    bri((CPDFPageProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CPDFPagePropertiesWrapperSetCallbackHandler((CPDFPageProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void PdfPagePropertiesRootFree(ln* a)
+internal unsafe static void PdfPagePropertiesRootFree(gcroot_PDFPageProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -660,28 +662,28 @@ internal unsafe static void PdfPagePropertiesRootFree(ln* a)
     *(int*)a = 0;
 }
 
-internal unsafe static PDFPageProperties PdfPagePropertiesRootGet(ln* a)
+internal unsafe static PDFPageProperties PdfPagePropertiesRootGet(gcroot_PDFPageProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (PDFPageProperties)gCHandle.Target;
 }
 
-internal unsafe static ln* PdfPagePropertiesRootAlloc(ln* a, PDFPageProperties t)
+internal unsafe static gcroot_PDFPageProperties* PdfPagePropertiesRootAlloc(gcroot_PDFPageProperties* a, PDFPageProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static lq* PdfPageDispatcherRootAlloc(lq* a, EventDispatcher_PDFPageProperties t)
+internal unsafe static gcroot_EventDispatcher_PDFPageProperties* PdfPageDispatcherRootAlloc(gcroot_EventDispatcher_PDFPageProperties* a, EventDispatcher_PDFPageProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void PdfPageDispatcherRootFree(lq* a)
+internal unsafe static void PdfPageDispatcherRootFree(gcroot_EventDispatcher_PDFPageProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -689,7 +691,7 @@ internal unsafe static void PdfPageDispatcherRootFree(lq* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_PDFPageProperties PdfPageDispatcherRootGet(lq* a)
+internal unsafe static EventDispatcher_PDFPageProperties PdfPageDispatcherRootGet(gcroot_EventDispatcher_PDFPageProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -716,10 +718,10 @@ internal unsafe static CPluginPropertiesBase_wrapper* CPluginPropertiesBaseGetWr
 
 internal unsafe static void CPluginPropertiesBaseSetCallbackHandler(CPluginPropertiesBase* a, IPluginPropertiesBaseCallbackHandler* pCallbackHandler)
 {
-    buf((CPluginPropertiesBase_wrapper*)(*(int*)a), pCallbackHandler);
+    CPluginPropertiesBaseWrapperSetCallbackHandler((CPluginPropertiesBase_wrapper*)(*(int*)a), pCallbackHandler);
 }
 [DebuggerStepThrough]
-internal unsafe static void PluginPropertiesBaseRootFree(lt* a)
+internal unsafe static void PluginPropertiesBaseRootFree(gcroot_PluginPropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -727,7 +729,7 @@ internal unsafe static void PluginPropertiesBaseRootFree(lt* a)
     *(int*)a = 0;
 }
 
-internal unsafe static PluginPropertiesBase PluginPropertiesBaseRootGet(lt* a)
+internal unsafe static PluginPropertiesBase PluginPropertiesBaseRootGet(gcroot_PluginPropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -736,7 +738,7 @@ internal unsafe static PluginPropertiesBase PluginPropertiesBaseRootGet(lt* a)
 
 /// <summary>
 /// Uses the same guard as the PropertiesBase variant and reads the dispatcher handle at offset 8 of
-/// the plugin wrapper before calling bui.
+/// the plugin wrapper before calling CPluginPropertiesBaseWrapperDetachEvents.
 /// </summary>
 internal unsafe static void PluginPropertiesBaseWrapperDetachEventsIfAttached(CPluginPropertiesBase_wrapper* a)
 {
@@ -746,24 +748,24 @@ internal unsafe static void PluginPropertiesBaseWrapperDetachEventsIfAttached(CP
     {
         return;
     }
-    bui(a);
+    CPluginPropertiesBaseWrapperDetachEvents(a);
 }
 
-internal unsafe static lt* PluginPropertiesBaseRootAlloc(lt* a, PluginPropertiesBase t)
+internal unsafe static gcroot_PluginPropertiesBase* PluginPropertiesBaseRootAlloc(gcroot_PluginPropertiesBase* a, PluginPropertiesBase t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static lv* PluginPropertiesBaseDispatcherRootAlloc(lv* a, EventDispatcher_PluginPropertiesBase t)
+internal unsafe static gcroot_EventDispatcher_PluginPropertiesBase* PluginPropertiesBaseDispatcherRootAlloc(gcroot_EventDispatcher_PluginPropertiesBase* a, EventDispatcher_PluginPropertiesBase t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void PluginPropertiesBaseDispatcherRootFree(lv* a)
+internal unsafe static void PluginPropertiesBaseDispatcherRootFree(gcroot_EventDispatcher_PluginPropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -771,7 +773,7 @@ internal unsafe static void PluginPropertiesBaseDispatcherRootFree(lv* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_PluginPropertiesBase PluginPropertiesBaseDispatcherRootGet(lv* a)
+internal unsafe static EventDispatcher_PluginPropertiesBase PluginPropertiesBaseDispatcherRootGet(gcroot_EventDispatcher_PluginPropertiesBase* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -792,7 +794,7 @@ internal unsafe static CVariableTextProperties* CVariableTextPropertiesConstruct
     {
         if (ptr != null)
         {
-            wrapper = bvr(ptr);
+            wrapper = CVariableTextPropertiesWrapperConstruct(ptr);
         }
         else
         {
@@ -823,7 +825,7 @@ internal unsafe static CVariableTextProperties_wrapper* CVariableTextPropertiesG
 
 internal unsafe static void CVariableTextPropertiesSetCallbackHandler(CVariableTextProperties* a, IVariableTextPropertiesCallbackHandler* pCallbackHandler)
 {
-    bvv((CVariableTextProperties_wrapper*)(*(int*)a), pCallbackHandler);
+    CVariableTextPropertiesWrapperSetCallbackHandler((CVariableTextProperties_wrapper*)(*(int*)a), pCallbackHandler);
 }
 /// <summary>
 /// U1 marshals the result as a single byte to match a native one-byte bool.
@@ -841,7 +843,7 @@ internal static void SetCanUseVerticalLayout([MarshalAs(UnmanagedType.U1)] bool 
     VariableTextProperties.CanUseVerticalLayout = value;
 }
 [DebuggerStepThrough]
-internal unsafe static void VariableTextPropertiesRootFree(lx* a)
+internal unsafe static void VariableTextPropertiesRootFree(gcroot_VariableTextProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -849,28 +851,28 @@ internal unsafe static void VariableTextPropertiesRootFree(lx* a)
     *(int*)a = 0;
 }
 
-internal unsafe static VariableTextProperties VariableTextPropertiesRootGet(lx* a)
+internal unsafe static VariableTextProperties VariableTextPropertiesRootGet(gcroot_VariableTextProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
     return (VariableTextProperties)gCHandle.Target;
 }
 
-internal unsafe static lx* VariableTextPropertiesRootAlloc(lx* a, VariableTextProperties t)
+internal unsafe static gcroot_VariableTextProperties* VariableTextPropertiesRootAlloc(gcroot_VariableTextProperties* a, VariableTextProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 
-internal unsafe static ma* VariableTextDispatcherRootAlloc(ma* a, EventDispatcher_VariableTextProperties t)
+internal unsafe static gcroot_EventDispatcher_VariableTextProperties* VariableTextDispatcherRootAlloc(gcroot_EventDispatcher_VariableTextProperties* a, EventDispatcher_VariableTextProperties t)
 {
     IntPtr ih = (IntPtr)GCHandle.Alloc(t);
     *(int*)a = (int)ih.ToPointer();
     return a;
 }
 [DebuggerStepThrough]
-internal unsafe static void VariableTextDispatcherRootFree(ma* a)
+internal unsafe static void VariableTextDispatcherRootFree(gcroot_EventDispatcher_VariableTextProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -878,7 +880,7 @@ internal unsafe static void VariableTextDispatcherRootFree(ma* a)
     *(int*)a = 0;
 }
 
-internal unsafe static EventDispatcher_VariableTextProperties VariableTextDispatcherRootGet(ma* a)
+internal unsafe static EventDispatcher_VariableTextProperties VariableTextDispatcherRootGet(gcroot_EventDispatcher_VariableTextProperties* a)
 {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -888,15 +890,15 @@ internal unsafe static EventDispatcher_VariableTextProperties VariableTextDispat
 internal unsafe static void CExtendedBooleanDestruct(CExtendedBoolean* a)
 {
     // Only the member at offset 4 is cleaned up. The leading byte needs no cleanup.
-    cbw((bt*)((byte*)a + 4));
+    CStringDestroy((CStringT*)((byte*)a + 4));
 }
 
 internal unsafe static CExtendedBoolean* CExtendedBooleanAssign(CExtendedBoolean* a, CExtendedBoolean* b)
 {
     *(byte*)a = *(byte*)b;
-    // The first byte is copied directly, while the member at offset 4 is assigned through cbv
+    // The first byte is copied directly, while the member at offset 4 is assigned through CStringAssign
     // rather than by raw copy.
-    cbv((bt*)((byte*)a + 4), (bt*)((byte*)b + 4));
+    CStringAssign((CStringT*)((byte*)a + 4), (CStringT*)((byte*)b + 4));
     return a;
 }
 
@@ -906,7 +908,7 @@ internal unsafe static CExtendedBoolean* CExtendedBooleanAssign(CExtendedBoolean
 internal unsafe static void CExtendedBooleanCopyFrom(CExtendedBoolean* a, CExtendedBoolean* b)
 {
     *(byte*)a = *(byte*)b;
-    cbv((bt*)((byte*)a + 4), (bt*)((byte*)b + 4));
+    CStringAssign((CStringT*)((byte*)a + 4), (CStringT*)((byte*)b + 4));
 }
 
 internal unsafe static CFileInfo* CFileInfoConstruct(CFileInfo* a)
@@ -919,9 +921,9 @@ internal unsafe static CFileInfo* CFileInfoConstruct(CFileInfo* a)
 internal unsafe static CFileInfo* CFileInfoConstruct(CFileInfo* a, CFileInfo* b)
 {
     *(int*)a = 0;
-    // The wrapper slot is zeroed first so bwl starts from a null wrapper instead of uninitialised
-    // memory.
-    bwl(a, b);
+    // The wrapper slot is zeroed first so CFileInfoOperatorAssign starts from a null wrapper
+    // instead of uninitialised memory.
+    CFileInfoOperatorAssign(a, b);
     return a;
 }
 
@@ -939,18 +941,18 @@ internal unsafe static void CFileInfoDestruct(CFileInfo* a)
     CFileInfo_wrapper* ptr = (CFileInfo_wrapper*)(*(int*)a);
     if (ptr != null)
     {
-        bwy(ptr);
+        CFileInfoWrapperDestroy(ptr);
         delete(ptr);
     }
 }
 
 /// <summary>
 /// Follows the same flag rule as CPropertiesBaseWrapperDelete, so bit 0 set frees the wrapper after
-/// bwy.
+/// CFileInfoWrapperDestroy.
 /// </summary>
 internal unsafe static void* CFileInfoWrapperDelete(CFileInfo_wrapper* a, uint b)
 {
-    bwy(a);
+    CFileInfoWrapperDestroy(a);
     if ((b & 1u) != 0)
     {
         delete(a);
@@ -961,7 +963,7 @@ internal unsafe static void* CFileInfoWrapperDelete(CFileInfo_wrapper* a, uint b
 [return: MarshalAs(UnmanagedType.U1)]
 internal unsafe static bool CFileInfoNotEquals(CFileInfo* a, CFileInfo* b)
 {
-    // Inequality is defined as the negation of bwi, so the two comparisons always agree.
-    return !bwi(a, b);
+    // Inequality is defined as the negation of CFileInfoEquals, so the two comparisons always agree.
+    return !CFileInfoEquals(a, b);
 }
 }

@@ -14,11 +14,11 @@ using System.Threading;
 internal partial class Module1
 {
   /// <summary>
-  /// Copies b into a through bwl and returns a, so assignments can be chained.
+  /// Copies b into a through CFileInfoOperatorAssign and returns a, so assignments can be chained.
   /// </summary>
   internal static unsafe CFileInfo* CFileInfoAssign(CFileInfo* a, CFileInfo* b)
   {
-    bwl(a, b);
+    CFileInfoOperatorAssign(a, b);
     return a;
   }
 
@@ -31,7 +31,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void FileInfoRootFree(mb* a)
+  internal static unsafe void FileInfoRootFree(gcroot_FileInfo* a)
   {
     // The slot keeps the GCHandle as a 32-bit int, so this layout needs 32-bit pointers. After
     // Free the slot is zeroed, and it must not be read again until it is initialized again.
@@ -41,7 +41,7 @@ internal partial class Module1
     *(int*)a = 0;
   }
 
-  internal static unsafe FileInfo FileInfoRootGet(mb* a)
+  internal static unsafe FileInfo FileInfoRootGet(gcroot_FileInfo* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -49,12 +49,12 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// ccc returns zero when the strings match.
+  /// CStringCompare returns zero when the strings match.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool StringEquals(bt* str1, char* psz2)
+  internal static unsafe bool StringEquals(CStringT* str1, char* psz2)
   {
-    return ccc(str1, psz2) == 0;
+    return CStringCompare(str1, psz2) == 0;
   }
 
   /// <summary>
@@ -62,7 +62,7 @@ internal partial class Module1
   /// needs a matching Free or the handle leaks.
   /// </summary>
   [DebuggerStepThrough]
-  internal static unsafe mb* FileInfoRootInit(mb* a)
+  internal static unsafe gcroot_FileInfo* FileInfoRootInit(gcroot_FileInfo* a)
   {
     IntPtr value = (IntPtr)GCHandle.Alloc(null);
     *(void**)a = value.ToPointer();
@@ -73,7 +73,7 @@ internal partial class Module1
   /// Allocates a second handle to the same object, so a and r must each be freed separately.
   /// </summary>
   [SpecialName]
-  internal static unsafe mb* FileInfoRootInit(mb* a, mb* r)
+  internal static unsafe gcroot_FileInfo* FileInfoRootInit(gcroot_FileInfo* a, gcroot_FileInfo* r)
   {
     IntPtr intPtr = new IntPtr(*(int*)r);
     IntPtr value;
@@ -87,7 +87,7 @@ internal partial class Module1
   /// Reuses the handle that is already in the slot, so the slot must have been initialized first.
   /// </summary>
   [DebuggerStepThrough]
-  internal static unsafe mb* FileInfoRootSet(mb* a, FileInfo t)
+  internal static unsafe gcroot_FileInfo* FileInfoRootSet(gcroot_FileInfo* a, FileInfo t)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -96,8 +96,8 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// If bxx throws, flag stays false and finally frees the raw 4-byte block. On success a owns the
-  /// wrapper. If the allocation returns null, a gets null.
+  /// If CVersionWrapperConstruct throws, flag stays false and finally frees the raw 4-byte block.
+  /// On success a owns the wrapper. If the allocation returns null, a gets null.
   /// </summary>
   internal static unsafe CVersion* CVersionCreate(CVersion* a)
   {
@@ -108,7 +108,7 @@ internal partial class Module1
     {
       if (ptr != null)
       {
-        ptr2 = bxx(ptr);
+        ptr2 = CVersionWrapperConstruct(ptr);
       }
       else
       {
@@ -128,13 +128,14 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Clears the wrapper pointer before bxm runs, so the slot holds no leftover memory.
+  /// Clears the wrapper pointer before CVersionOperatorAssign runs, so the slot holds no leftover
+  /// memory.
   /// </summary>
   [SpecialName]
   internal static unsafe CVersion* CVersionCreate(CVersion* a, CVersion* b)
   {
     *(int*)a = 0;
-    bxm(a, b);
+    CVersionOperatorAssign(a, b);
     return a;
   }
 
@@ -166,7 +167,7 @@ internal partial class Module1
     {
       if (ptr != null)
       {
-        ptr2 = bxx(ptr, major, minor, build, revision);
+        ptr2 = CVersionWrapperConstruct(ptr, major, minor, build, revision);
       }
       else
       {
@@ -186,24 +187,25 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// An empty slot is allowed. bxy runs before the memory is freed.
+  /// An empty slot is allowed. CVersionWrapperDestroy runs before the memory is freed.
   /// </summary>
   internal static unsafe void CVersionDestroy(CVersion* a)
   {
     CVersion_wrapper* ptr = *(CVersion_wrapper**)a;
     if (ptr != null)
     {
-      bxy(ptr);
+      CVersionWrapperDestroy(ptr);
       delete(ptr);
     }
   }
 
   /// <summary>
-  /// Bit 0 of b decides whether the memory is freed after bxy. a is returned either way.
+  /// Bit 0 of b decides whether the memory is freed after CVersionWrapperDestroy. a is returned
+  /// either way.
   /// </summary>
   internal static unsafe void* CVersionWrapperDelete(CVersion_wrapper* a, uint b)
   {
-    bxy(a);
+    CVersionWrapperDestroy(a);
     if ((b & 1) != 0)
     {
       delete(a);
@@ -214,12 +216,12 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool CVersionNotEquals(CVersion* a, CVersion* b)
   {
-    return !bxf(a, b);
+    return !CVersionEquals(a, b);
   }
 
   internal static unsafe CVersion* CVersionAssign(CVersion* a, CVersion* b)
   {
-    bxm(a, b);
+    CVersionOperatorAssign(a, b);
     return a;
   }
 
@@ -229,25 +231,25 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Counts parts up to the first negative one. A non-positive bxo gives 0. For example, bxo=2,
-  /// bxp=1, bxq=-1 gives 2.
+  /// Counts parts up to the first negative one. A non-positive CVersionGetMajor gives 0. For
+  /// example, CVersionGetMajor=2, CVersionGetMinor=1, CVersionGetBuild=-1 gives 2.
   /// </summary>
   internal static unsafe int CVersionFieldCount(CVersion* a)
   {
-    if (bxo(a) <= 0)
+    if (CVersionGetMajor(a) <= 0)
     {
       return 0;
     }
-    if (bxp(a) < 0)
+    if (CVersionGetMinor(a) < 0)
     {
       return 1;
     }
-    if (bxq(a) < 0)
+    if (CVersionGetBuild(a) < 0)
     {
       return 2;
     }
     int result;
-    if (bxr(a) >= 0)
+    if (CVersionGetRevision(a) >= 0)
     {
       result = 4;
     }
@@ -259,17 +261,18 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// The result depends only on bxo being positive. The calls to bxp, bxq and bxr never change it.
+  /// The result depends only on CVersionGetMajor being positive. The calls to CVersionGetMinor,
+  /// CVersionGetBuild and CVersionGetRevision never change it.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool CVersionIsValid(CVersion* a)
   {
     int result;
-    if (bxo(a) > 0)
+    if (CVersionGetMajor(a) > 0)
     {
-      if (bxp(a) >= 0 && bxq(a) >= 0)
+      if (CVersionGetMinor(a) >= 0 && CVersionGetBuild(a) >= 0)
       {
-        bxr(a);
+        CVersionGetRevision(a);
       }
       result = 1;
     }
@@ -281,7 +284,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void VersionRootFree(mc* a)
+  internal static unsafe void VersionRootFree(gcroot_Version* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -289,7 +292,7 @@ internal partial class Module1
     *(int*)a = 0;
   }
 
-  internal static unsafe Version VersionRootGet(mc* a)
+  internal static unsafe Version VersionRootGet(gcroot_Version* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -297,7 +300,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mc* VersionRootInit(mc* a)
+  internal static unsafe gcroot_Version* VersionRootInit(gcroot_Version* a)
   {
     IntPtr value = (IntPtr)GCHandle.Alloc(null);
     *(void**)a = value.ToPointer();
@@ -305,7 +308,7 @@ internal partial class Module1
   }
 
   [SpecialName]
-  internal static unsafe mc* VersionRootInit(mc* a, mc* r)
+  internal static unsafe gcroot_Version* VersionRootInit(gcroot_Version* a, gcroot_Version* r)
   {
     IntPtr intPtr = new IntPtr(*(int*)r);
     IntPtr value;
@@ -316,7 +319,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mc* VersionRootSet(mc* a, Version t)
+  internal static unsafe gcroot_Version* VersionRootSet(gcroot_Version* a, Version t)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -434,7 +437,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mg* DispatcherRootInit(mg* a)
+  internal static unsafe gcroot_EventDispatcher_LibraryMultiUp* DispatcherRootInit(gcroot_EventDispatcher_LibraryMultiUp* a)
   {
     IntPtr value = (IntPtr)GCHandle.Alloc(null);
     *(void**)a = value.ToPointer();
@@ -442,7 +445,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void DispatcherRootFree(mg* a)
+  internal static unsafe void DispatcherRootFree(gcroot_EventDispatcher_LibraryMultiUp* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -451,7 +454,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mg* DispatcherRootSet(mg* a, EventDispatcher_LibraryMultiUp t)
+  internal static unsafe gcroot_EventDispatcher_LibraryMultiUp* DispatcherRootSet(gcroot_EventDispatcher_LibraryMultiUp* a, EventDispatcher_LibraryMultiUp t)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -459,7 +462,7 @@ internal partial class Module1
     return a;
   }
 
-  internal static unsafe EventDispatcher_LibraryMultiUp DispatcherRootGet(mg* a)
+  internal static unsafe EventDispatcher_LibraryMultiUp DispatcherRootGet(gcroot_EventDispatcher_LibraryMultiUp* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -469,7 +472,7 @@ internal partial class Module1
   /// <summary>
   /// Same as DispatcherRootGet.
   /// </summary>
-  internal static unsafe EventDispatcher_LibraryMultiUp DispatcherRootDereference(mg* a)
+  internal static unsafe EventDispatcher_LibraryMultiUp DispatcherRootDereference(gcroot_EventDispatcher_LibraryMultiUp* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -579,9 +582,10 @@ internal partial class Module1
   internal static bool NeedsInitialization()
   {
     int result;
-    // && binds tighter than ||, so this reads (bzv && !agj) || (bzw && !agl && startup state is
-    // default).
-    if (bzv() && !agj || bzw() && !agl && __native_startup_state == default(__enative_startup_state))
+    // && binds tighter than ||, so this reads (DefaultDomainHasPerProcess &&
+    // !defaultDomainInitializedPerProcess) || (DefaultDomainHasNative &&
+    // !defaultDomainInitializedNative && startup state is default).
+    if (DefaultDomainHasPerProcess() && !defaultDomainInitializedPerProcess || DefaultDomainHasNative() && !defaultDomainInitializedNative && __native_startup_state == default(__enative_startup_state))
     {
       result = 1;
     }
@@ -595,56 +599,57 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool NeedsUninitialization()
   {
-    return agk;
+    return defaultDomainEntered;
   }
 
   internal static void ClearInitialized()
   {
-    agb = 0;
+    currentDomainInitialized = 0;
   }
 
   internal static void ClearUninitialized()
   {
-    afr = 0;
+    currentDomainUninitialized = 0;
   }
 
   internal static void ClearModuleFlag()
   {
-    afw = false;
+    currentDomainIsDefaultDomain = false;
   }
 
   internal static void ResetFirstState()
   {
-    age = default(Progress.State);
+    currentDomainFirstState = default(Progress.State);
   }
 
   internal static void ResetSecondState()
   {
-    afz = default(Progress.State);
+    currentDomainSecondState = default(Progress.State);
   }
 
   internal static void ResetThirdState()
   {
-    agh = default(Progress.State);
+    currentDomainThirdState = default(Progress.State);
   }
 
   internal static void ResetFourthState()
   {
-    afu = default(Progress.State);
+    currentDomainFourthState = default(Progress.State);
   }
 
   internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* a)
   {
-    // Stores this message before bzz, so the string slot names this step if it fails.
-    StringRootSet((mi*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-    bzz();
+    // Stores this message before DefaultDomainInitialize, so the string slot names this step if it
+    // fails.
+    StringRootSet((gcroot_String*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+    DefaultDomainInitialize();
   }
 
   [DebuggerStepThrough]
   internal static unsafe void InitializeUnloadEvents(LanguageSupport* a)
   {
-    StringRootSet((mi*)a, "The C++ module failed to load during registration for the unload events.\n");
-    cdd(new EventHandler(DomainUnload));
+    StringRootSet((gcroot_String*)a, "The C++ module failed to load during registration for the unload events.\n");
+    RegisterModuleUninitializer(new EventHandler(DomainUnload));
   }
 
   internal static void AppDomainExit()
@@ -653,19 +658,20 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// _cexit runs only while agu is set. agu is then cleared, so a second call skips it.
+  /// _cexit runs only while defaultDomainInitializedNativeFromCctor is set.
+  /// defaultDomainInitializedNativeFromCctor is then cleared, so a second call skips it.
   /// </summary>
   internal static unsafe int UninitializeDefaultDomain(void* cookie)
   {
     _exit_callback();
-    agj = false;
-    if (agu)
+    defaultDomainInitializedPerProcess = false;
+    if (defaultDomainInitializedNativeFromCctor)
     {
       _cexit();
       __native_startup_state = default(__enative_startup_state);
-      agu = false;
+      defaultDomainInitializedNativeFromCctor = false;
     }
-    agl = false;
+    defaultDomainInitializedNative = false;
     return 0;
   }
 
@@ -674,14 +680,15 @@ internal partial class Module1
   internal static void DomainUnload(object source, EventArgs arguments)
   {
     // The Exchange lets only the first unload pass, and only after initialization. The counter
-    // result is taken before _app_exit_callback, and caq runs only for the last user.
-    if (agb != 0 && Interlocked.Exchange(ref afr, 1) == 0)
+    // result is taken before _app_exit_callback, and LanguageSupportUninitializeDefaultDomain runs
+    // only for the last user.
+    if (currentDomainInitialized != 0 && Interlocked.Exchange(ref currentDomainUninitialized, 1) == 0)
     {
-      bool flag = Interlocked.Decrement(ref agm) == 0;
+      bool flag = Interlocked.Decrement(ref allDomainsCount) == 0;
       _app_exit_callback();
       if (flag)
       {
-        caq();
+        LanguageSupportUninitializeDefaultDomain();
       }
     }
   }
@@ -692,22 +699,22 @@ internal partial class Module1
   {
     try
     {
-      // Mirrors DomainUnload. Any exception from teardown is passed to cdc together with the
-      // original one.
-      bool flag = Interlocked.Decrement(ref agm) == 0;
+      // Mirrors DomainUnload. Any exception from teardown is passed to
+      // ThrowNestedModuleLoadException together with the original one.
+      bool flag = Interlocked.Decrement(ref allDomainsCount) == 0;
       AppDomainExit();
       if (flag)
       {
-        caq();
+        LanguageSupportUninitializeDefaultDomain();
       }
     }
     catch (Exception ex)
     {
-      cdc(innerException, ex);
+      ThrowNestedModuleLoadException(innerException, ex);
     }
     catch
     {
-      cdc(innerException, null);
+      ThrowNestedModuleLoadException(innerException, null);
     }
   }
 
@@ -721,17 +728,17 @@ internal partial class Module1
     RuntimeHelpers.PrepareConstrainedRegions();
     try
     {
-      StringRootSet((mi*)a, "The C++ module failed to load.\n");
+      StringRootSet((gcroot_String*)a, "The C++ module failed to load.\n");
       RuntimeHelpers.PrepareConstrainedRegions();
       try
       {
       }
       finally
       {
-        Interlocked.Increment(ref agm);
+        Interlocked.Increment(ref allDomainsCount);
         flag = true;
       }
-      can(a);
+      LanguageSupportInitialize(a);
     }
     catch (Exception ex)
     {
@@ -739,7 +746,7 @@ internal partial class Module1
       {
         Cleanup(a, ex);
       }
-      cda(StringRootGet((mi*)a), ex);
+      ThrowModuleLoadException(StringRootGet((gcroot_String*)a), ex);
     }
     catch
     {
@@ -747,24 +754,24 @@ internal partial class Module1
       {
         Cleanup(a, null);
       }
-      cda(StringRootGet((mi*)a), (Exception)null);
+      ThrowModuleLoadException(StringRootGet((gcroot_String*)a), (Exception)null);
     }
   }
 
   internal static unsafe LanguageSupport* LanguageSupportInit(LanguageSupport* a)
   {
     // The language-support object starts with its message slot.
-    StringRootInit((mi*)a);
+    StringRootInit((gcroot_String*)a);
     return a;
   }
 
   internal static unsafe void LanguageSupportFree(LanguageSupport* a)
   {
-    StringRootFree((mi*)a);
+    StringRootFree((gcroot_String*)a);
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mi* StringRootInit(mi* a)
+  internal static unsafe gcroot_String* StringRootInit(gcroot_String* a)
   {
     IntPtr value = (IntPtr)GCHandle.Alloc(null);
     *(void**)a = value.ToPointer();
@@ -772,7 +779,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void StringRootFree(mi* a)
+  internal static unsafe void StringRootFree(gcroot_String* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -781,7 +788,7 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe mi* StringRootSet(mi* a, string t)
+  internal static unsafe gcroot_String* StringRootSet(gcroot_String* a, string t)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -789,7 +796,7 @@ internal partial class Module1
     return a;
   }
 
-  internal static unsafe string StringRootGet(mi* a)
+  internal static unsafe string StringRootGet(gcroot_String* a)
   {
     IntPtr intPtr = new IntPtr(*(int*)a);
     GCHandle gCHandle = (GCHandle)intPtr;
@@ -798,19 +805,20 @@ internal partial class Module1
 
   internal static unsafe void RegisterAppDomainExitCallback()
   {
-    _atexit_m_appdomain(&cbf);
+    _atexit_m_appdomain(&AppDomainExitCallback);
   }
 
   [DebuggerStepThrough]
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool EnsureInitialized()
   {
-    // cba runs only when cbb reports false. The result is checked again afterwards.
-    if (!cbb())
+    // InitializeAtExitLock runs only when IsAtExitLockInitialized reports false. The result is
+    // checked again afterwards.
+    if (!IsAtExitLockInitialized())
     {
-      cba();
+      InitializeAtExitLock();
     }
-    return cbb();
+    return IsAtExitLockInitialized();
   }
 
   [DebuggerStepThrough]
@@ -823,9 +831,9 @@ internal partial class Module1
       // 128 bytes hold 32 four-byte entries. Begin equal to end means an empty list, and the begin
       // pointer is stored encoded.
       IntPtr value = Marshal.AllocHGlobal(128);
-      ahb = (delegate*<void>*)_encode_pointer(value.ToPointer());
-      ahc = ahb;
-      aha = 32u;
+      __onexitbegin_m = (delegate*<void>*)_encode_pointer(value.ToPointer());
+      __onexitend_m = __onexitbegin_m;
+      __exit_list_size = 32u;
       num = 1;
     }
     // Returns 1 only when initialization succeeded. The app-domain version below always returns 1.
@@ -847,14 +855,14 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void BoxedRootInit(mm* a, object value)
+  internal static unsafe void BoxedRootInit(Handle_Object* a, object value)
   {
     *(int*)a = 0;
-    cbn(a, value);
+    HandleObjectSet(a, value);
   }
 
   [DebuggerStepThrough]
-  internal static unsafe ValueType BoxedRootGet(mm* a)
+  internal static unsafe ValueType BoxedRootGet(Handle_Object* a)
   {
     uint num = (uint)(*(int*)a);
     // A zero slot yields null.

@@ -16,73 +16,73 @@ using PsmLibrary.Runtime.Remoting;
 internal unsafe partial class Module1
 {
   /// <summary>The module's colour manager, holding the host's colour-management workspace.</summary>
-  internal static CColorManager* tl = CreateColorManager();
+  internal static CColorManager* colorManager = CreateColorManager();
 
   static CColorManager* CreateColorManager()
   {
     CColorManager* manager = (CColorManager*)@new(8u);
     CColorManager_wrapper* wrapper = (CColorManager_wrapper*)@new(8u);
-    GcRootColorManager_Construct((jj*)wrapper);
-    GcRootColorManager_Assign((jj*)wrapper, ColorManager.workspace);
+    GcRootColorManager_Construct((gcroot_ColorManager*)wrapper);
+    GcRootColorManager_Assign((gcroot_ColorManager*)wrapper, ColorManager.workspace);
     *((int*)manager + 1) = (int)wrapper;
     return manager;
   }
 
   /// <summary>CEventLogManager_wrapper(): a new event log manager.</summary>
-  internal static CEventLogManager_wrapper* amu(CEventLogManager_wrapper* a)
+  internal static CEventLogManager_wrapper* CEventLogManagerWrapperConstruct(CEventLogManager_wrapper* a)
   {
-    AllocEventLogManagerHandle((io*)a);
-    SetEventLogManager((io*)a, new EventLogManager());
+    AllocEventLogManagerHandle((gcroot_EventLogManager*)a);
+    SetEventLogManager((gcroot_EventLogManager*)a, new EventLogManager());
     return a;
   }
 
   /// <summary>CPswPublisher_wrapper(): a new publisher.</summary>
-  internal static CPswPublisher_wrapper* apv(CPswPublisher_wrapper* a)
+  internal static CPswPublisher_wrapper* CPswPublisherWrapperConstruct(CPswPublisher_wrapper* a)
   {
-    AllocPublisherHandle((iu*)a);
-    SetPublisher((iu*)a, new PswPublisher());
+    AllocPublisherHandle((gcroot_PswPublisher*)a);
+    SetPublisher((gcroot_PswPublisher*)a, new PswPublisher());
     return a;
   }
 
   /// <summary>~CPswTemplate_wrapper: frees the template's handle (@0) and its dispatcher's (@8).</summary>
-  internal static void aqn(CPswTemplate_wrapper* a)
+  internal static void CPswTemplateWrapperDestroy(CPswTemplate_wrapper* a)
   {
     if (*(int*)a != 0)
-      FreeTemplateHandle((iv*)a);
+      FreeTemplateHandle((gcroot_PswTemplate*)a);
     if (*(int*)((byte*)a + 8) != 0)
-      FreeDispatcherHandle((iw*)((byte*)a + 8));
+      FreeDispatcherHandle((gcroot_EventDispatcher_PswTemplate*)((byte*)a + 8));
   }
 
   /// <summary>CPswTemplate_wrapper::SetCallbackHandler: a dispatcher for the handler.</summary>
-  internal static void aqq(CPswTemplate_wrapper* a, IPswTemplateCallbackHandler* pCallbackHandler)
+  internal static void CPswTemplateWrapperSetCallbackHandler(CPswTemplate_wrapper* a, IPswTemplateCallbackHandler* pCallbackHandler)
   {
-    iw* dispatcher = (iw*)((byte*)a + 8);
+    gcroot_EventDispatcher_PswTemplate* dispatcher = (gcroot_EventDispatcher_PswTemplate*)((byte*)a + 8);
     if (*(int*)dispatcher == 0)
       AllocDispatcherHandle(dispatcher);
     SetDispatcher(dispatcher, new EventDispatcher_PswTemplate(pCallbackHandler));
   }
 
   /// <summary>The template wrapper's method that CallTemplateWrapper forwards; the template has no work for it.</summary>
-  internal static void aqr(CPswTemplate_wrapper* a)
+  internal static void CPswTemplateWrapperCall(CPswTemplate_wrapper* a)
   {
   }
 
   /// <summary>CCMColor(const CCMColor&amp;): its own handle to the same colour.</summary>
-  internal static CCMColor* arl(CCMColor* a, CCMColor* b)
+  internal static CCMColor* CCMColorCopyConstruct(CCMColor* a, CCMColor* b)
   {
     CCMColor_wrapper* source = GetColorWrapper(b);
     CCMColor_wrapper* wrapper = null;
     if (source != null)
     {
       wrapper = (CCMColor_wrapper*)@new(8u);
-      GcRootCMColor_Construct((iy*)wrapper, (iy*)source);
+      GcRootCMColor_Construct((gcroot_CMColor*)wrapper, (gcroot_CMColor*)source);
     }
     *(int*)((byte*)a + 4) = (int)wrapper;
     return a;
   }
 
   /// <summary>~CCMColor.</summary>
-  internal static void arm(CCMColor* a)
+  internal static void CCMColorDestroy(CCMColor* a)
   {
     CCMColor_wrapper* wrapper = GetColorWrapper(a);
     if (wrapper != null)
@@ -91,11 +91,11 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CCMColor(double r, double g, double b, double alpha).</summary>
-  internal static CCMColor* arv(CCMColor* a, double r, double g, double b, double alpha)
+  internal static CCMColor* CCMColorConstruct(CCMColor* a, double r, double g, double b, double alpha)
   {
     CCMColor_wrapper* wrapper = (CCMColor_wrapper*)@new(8u);
-    GcRootCMColor_Construct((iy*)wrapper);
-    GcRootCMColor_Assign((iy*)wrapper, new CMColor(r, g, b, alpha));
+    GcRootCMColor_Construct((gcroot_CMColor*)wrapper);
+    GcRootCMColor_Assign((gcroot_CMColor*)wrapper, new CMColor(r, g, b, alpha));
     *(int*)((byte*)a + 4) = (int)wrapper;
     return a;
   }
@@ -103,17 +103,17 @@ internal unsafe partial class Module1
   static object ColorOf(CCMColor* a)
   {
     CCMColor_wrapper* wrapper = GetColorWrapper(a);
-    return wrapper == null ? null : GcRootCMColor_Target((iy*)wrapper);
+    return wrapper == null ? null : GcRootCMColor_Target((gcroot_CMColor*)wrapper);
   }
 
   /// <summary>CCMColor::operator==: the same colour values.</summary>
-  internal static bool asq(CCMColor* a, CCMColor* b)
+  internal static bool CCMColorEquals(CCMColor* a, CCMColor* b)
   {
     return object.Equals(ColorOf(a), ColorOf(b));
   }
 
   /// <summary>~CICCProfile.</summary>
-  internal static void axv(CICCProfile* a)
+  internal static void CICCProfileDestroy(CICCProfile* a)
   {
     CICCProfile_wrapper* wrapper = (CICCProfile_wrapper*)*((int*)a + 1);
     if (wrapper != null)
@@ -122,7 +122,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>~CSeperation.</summary>
-  internal static void bgn(CSeperation* a)
+  internal static void CSeperationDestroy(CSeperation* a)
   {
     CSeperation_wrapper* wrapper = (CSeperation_wrapper*)*((int*)a + 1);
     if (wrapper != null)
@@ -131,7 +131,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>~CTiffEps.</summary>
-  internal static void bib(CTiffEps* a)
+  internal static void CTiffEpsDestroy(CTiffEps* a)
   {
     CTiffEps_wrapper* wrapper = (CTiffEps_wrapper*)*((int*)a + 1);
     if (wrapper != null)
@@ -140,7 +140,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CColorSpace::operator=: its own handle to the source's colour space.</summary>
-  internal static CColorSpace* awy(CColorSpace* a, CColorSpace* b)
+  internal static CColorSpace* CColorSpaceOperatorAssign(CColorSpace* a, CColorSpace* b)
   {
     if (a == b)
       return a;
@@ -152,7 +152,7 @@ internal unsafe partial class Module1
     if (source != null)
     {
       wrapper = (CColorSpace_wrapper*)@new(8u);
-      GcRootColorSpace_Construct((jk*)wrapper, (jk*)source);
+      GcRootColorSpace_Construct((gcroot_ColorSpace*)wrapper, (gcroot_ColorSpace*)source);
     }
     *(int*)a = *(int*)b;
     *((int*)a + 1) = (int)wrapper;
@@ -160,15 +160,15 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CLibraryPSMailAPI_wrapper(handler): a dispatcher that forwards the scripting API's requests to the handler.</summary>
-  internal static CLibraryPSMailAPI_wrapper* azo(CLibraryPSMailAPI_wrapper* a, ILibraryPSMailAPICallbackHandler* pCallbackHandler)
+  internal static CLibraryPSMailAPI_wrapper* CLibraryPSMailAPIWrapperConstruct(CLibraryPSMailAPI_wrapper* a, ILibraryPSMailAPICallbackHandler* pCallbackHandler)
   {
-    GcRootEventDispatcher_Construct((jx*)a);
-    GcRootEventDispatcher_Assign((jx*)a, new EventDispatcher_LibraryPSMailAPI(pCallbackHandler));
+    GcRootEventDispatcher_Construct((gcroot_EventDispatcher_LibraryPSMailAPI*)a);
+    GcRootEventDispatcher_Assign((gcroot_EventDispatcher_LibraryPSMailAPI*)a, new EventDispatcher_LibraryPSMailAPI(pCallbackHandler));
     return a;
   }
 
   /// <summary>CNotification::operator=: its own handle to the source's notification.</summary>
-  internal static CNotification* azw(CNotification* a, CNotification* b)
+  internal static CNotification* CNotificationOperatorAssign(CNotification* a, CNotification* b)
   {
     if (a == b)
       return a;
@@ -178,59 +178,59 @@ internal unsafe partial class Module1
     if (source != null)
     {
       wrapper = (CNotification_wrapper*)@new(8u);
-      GcRootNotification_Construct((jy*)wrapper, (jy*)source);
+      GcRootNotification_Construct((gcroot_Notification*)wrapper, (gcroot_Notification*)source);
     }
     *(int*)a = (int)wrapper;
     return a;
   }
 
   /// <summary>CNotification::operator==: the same notification.</summary>
-  internal static bool azx(CNotification* a, CNotification* b)
+  internal static bool CNotificationEquals(CNotification* a, CNotification* b)
   {
     CNotification_wrapper* wa = CNotificationGetWrapper(a);
     CNotification_wrapper* wb = CNotificationGetWrapper(b);
-    return object.ReferenceEquals(wa == null ? null : GcRootNotification_Target((jy*)wa), wb == null ? null : GcRootNotification_Target((jy*)wb));
+    return object.ReferenceEquals(wa == null ? null : GcRootNotification_Target((gcroot_Notification*)wa), wb == null ? null : GcRootNotification_Target((gcroot_Notification*)wb));
   }
 
   /// <summary>CPropertyGridEx_wrapper(): the grid's window object, whose control is made by CreatePropertyGridControl.</summary>
-  internal static CPropertyGridEx_wrapper* bdt(CPropertyGridEx_wrapper* a)
+  internal static CPropertyGridEx_wrapper* CPropertyGridExWrapperConstruct(CPropertyGridEx_wrapper* a)
   {
-    *(kj**)a = (kj*)@new((uint)sizeof(kj));
+    *(CWinFormsControl_PropertyGridEx**)a = (CWinFormsControl_PropertyGridEx*)@new((uint)sizeof(CWinFormsControl_PropertyGridEx));
     return a;
   }
 
   /// <summary>~CPropertyGridEx_wrapper: destroys the grid window.</summary>
-  internal static void bdu(CPropertyGridEx_wrapper* a)
+  internal static void CPropertyGridExWrapperDestroy(CPropertyGridEx_wrapper* a)
   {
-    kj* window = *(kj**)a;
+    CWinFormsControl_PropertyGridEx* window = *(CWinFormsControl_PropertyGridEx**)a;
     if (window != null)
     {
       DestroyPropertyGridWindow(window);
       delete(window);
     }
-    *(kj**)a = null;
+    *(CWinFormsControl_PropertyGridEx**)a = null;
   }
 
   /// <summary>~CPsmPlugin_wrapper: frees the plug-in's handle (@0) and its dispatcher's (@8).</summary>
-  internal static void bgc(CPsmPlugin_wrapper* a)
+  internal static void CPsmPluginWrapperDestroy(CPsmPlugin_wrapper* a)
   {
     if (*(void**)a != null)
-      FreePsmPluginHandle((kv*)a);
+      FreePsmPluginHandle((gcroot_PsmPlugin*)a);
     if (*(void**)((byte*)a + 8) != null)
-      FreePsmPluginDispatcherHandle((kw*)((byte*)a + 8));
+      FreePsmPluginDispatcherHandle((gcroot_EventDispatcher_PsmPlugin*)((byte*)a + 8));
   }
 
   /// <summary>CPsmPlugin_wrapper::SetCallbackHandler: a dispatcher for the handler.</summary>
-  internal static void bgf(CPsmPlugin_wrapper* a, IPsmPluginCallbackHandler* pCallbackHandler)
+  internal static void CPsmPluginWrapperSetCallbackHandler(CPsmPlugin_wrapper* a, IPsmPluginCallbackHandler* pCallbackHandler)
   {
-    kw* dispatcher = (kw*)((byte*)a + 8);
+    gcroot_EventDispatcher_PsmPlugin* dispatcher = (gcroot_EventDispatcher_PsmPlugin*)((byte*)a + 8);
     if (*(void**)dispatcher == null)
       InitPsmPluginDispatcherHandle(dispatcher);
     SetPsmPluginDispatcher(dispatcher, new EventDispatcher_PsmPlugin(pCallbackHandler));
   }
 
   /// <summary>The plug-in wrapper's method that CallPsmPluginWrapper forwards; the plug-in has no work for it.</summary>
-  internal static void bgg(CPsmPlugin_wrapper* a)
+  internal static void CPsmPluginWrapperCall(CPsmPlugin_wrapper* a)
   {
   }
 
@@ -238,43 +238,43 @@ internal unsafe partial class Module1
 
   static void* PropertiesWrapper(void* a)
   {
-    PropertiesBaseDispatcherRootConstruct((lc*)((byte*)a + 8));
+    PropertiesBaseDispatcherRootConstruct((gcroot_EventDispatcher_PropertiesBase*)((byte*)a + 8));
     return a;
   }
 
-  internal static CDataFieldProperties_wrapper* bjh(CDataFieldProperties_wrapper* a)
+  internal static CDataFieldProperties_wrapper* CDataFieldPropertiesWrapperConstruct(CDataFieldProperties_wrapper* a)
   {
-    DataFieldPropertiesRootAlloc((la*)((byte*)a + 4), new DataFieldProperties());
+    DataFieldPropertiesRootAlloc((gcroot_DataFieldProperties*)((byte*)a + 4), new DataFieldProperties());
     return (CDataFieldProperties_wrapper*)PropertiesWrapper(a);
   }
 
-  internal static CLayoutProperties_wrapper* bkx(CLayoutProperties_wrapper* a)
+  internal static CLayoutProperties_wrapper* CLayoutPropertiesWrapperConstruct(CLayoutProperties_wrapper* a)
   {
-    LayoutPropertiesRootAlloc((le*)((byte*)a + 4), new LayoutProperties());
+    LayoutPropertiesRootAlloc((gcroot_LayoutProperties*)((byte*)a + 4), new LayoutProperties());
     return (CLayoutProperties_wrapper*)PropertiesWrapper(a);
   }
 
-  internal static CRegionalSettingsProperties_wrapper* bod(CRegionalSettingsProperties_wrapper* a)
+  internal static CRegionalSettingsProperties_wrapper* CRegionalSettingsPropertiesWrapperConstruct(CRegionalSettingsProperties_wrapper* a)
   {
-    RegionalSettingsPropertiesRootAlloc((lg*)((byte*)a + 4), new RegionalSettingsProperties());
+    RegionalSettingsPropertiesRootAlloc((gcroot_RegionalSettingsProperties*)((byte*)a + 4), new RegionalSettingsProperties());
     return (CRegionalSettingsProperties_wrapper*)PropertiesWrapper(a);
   }
 
-  internal static CImageObjectProperties_wrapper* bqg(CImageObjectProperties_wrapper* a)
+  internal static CImageObjectProperties_wrapper* CImageObjectPropertiesWrapperConstruct(CImageObjectProperties_wrapper* a)
   {
-    ImageObjectPropertiesRootAlloc((lj*)((byte*)a + 4), new ImageObjectProperties());
+    ImageObjectPropertiesRootAlloc((gcroot_ImageObjectProperties*)((byte*)a + 4), new ImageObjectProperties());
     return (CImageObjectProperties_wrapper*)PropertiesWrapper(a);
   }
 
-  internal static CPDFPageProperties_wrapper* bre(CPDFPageProperties_wrapper* a)
+  internal static CPDFPageProperties_wrapper* CPDFPagePropertiesWrapperConstruct(CPDFPageProperties_wrapper* a)
   {
-    PdfPagePropertiesRootAlloc((ln*)((byte*)a + 4), new PDFPageProperties());
+    PdfPagePropertiesRootAlloc((gcroot_PDFPageProperties*)((byte*)a + 4), new PDFPageProperties());
     return (CPDFPageProperties_wrapper*)PropertiesWrapper(a);
   }
 
-  internal static CVariableTextProperties_wrapper* bvr(CVariableTextProperties_wrapper* a)
+  internal static CVariableTextProperties_wrapper* CVariableTextPropertiesWrapperConstruct(CVariableTextProperties_wrapper* a)
   {
-    VariableTextPropertiesRootAlloc((lx*)((byte*)a + 4), new VariableTextProperties());
+    VariableTextPropertiesRootAlloc((gcroot_VariableTextProperties*)((byte*)a + 4), new VariableTextProperties());
     return (CVariableTextProperties_wrapper*)PropertiesWrapper(a);
   }
 
@@ -282,61 +282,61 @@ internal unsafe partial class Module1
   static void SetDispatcher(void* a, EventDispatcher_PropertiesBase dispatcher)
   {
     PropertiesBaseWrapperDetachEventsIfAttached((CPropertiesBase_wrapper*)a);
-    PropertiesBaseDispatcherRootSet((lc*)((byte*)a + 8), dispatcher);
+    PropertiesBaseDispatcherRootSet((gcroot_EventDispatcher_PropertiesBase*)((byte*)a + 8), dispatcher);
     PropertiesBaseWrapperAttachEvents((CPropertiesBase_wrapper*)a);
   }
 
-  internal static void bjl(CDataFieldProperties_wrapper* a, IDataFieldPropertiesCallbackHandler* pCallbackHandler)
+  internal static void CDataFieldPropertiesWrapperSetCallbackHandler(CDataFieldProperties_wrapper* a, IDataFieldPropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_DataFieldProperties(pCallbackHandler));
   }
 
-  internal static void blb(CLayoutProperties_wrapper* a, ILayoutPropertiesCallbackHandler* pCallbackHandler)
+  internal static void CLayoutPropertiesWrapperSetCallbackHandler(CLayoutProperties_wrapper* a, ILayoutPropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_LayoutProperties(pCallbackHandler));
   }
 
-  internal static void boh(CRegionalSettingsProperties_wrapper* a, IRegionalSettingsPropertiesCallbackHandler* pCallbackHandler)
+  internal static void CRegionalSettingsPropertiesWrapperSetCallbackHandler(CRegionalSettingsProperties_wrapper* a, IRegionalSettingsPropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_RegionalSettingsProperties(pCallbackHandler));
   }
 
-  internal static void bqk(CImageObjectProperties_wrapper* a, IImageObjectPropertiesCallbackHandler* pCallbackHandler)
+  internal static void CImageObjectPropertiesWrapperSetCallbackHandler(CImageObjectProperties_wrapper* a, IImageObjectPropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_ImageObjectProperties(pCallbackHandler));
   }
 
-  internal static void bri(CPDFPageProperties_wrapper* a, IPDFPagePropertiesCallbackHandler* pCallbackHandler)
+  internal static void CPDFPagePropertiesWrapperSetCallbackHandler(CPDFPageProperties_wrapper* a, IPDFPagePropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_PDFPageProperties(pCallbackHandler));
   }
 
-  internal static void bvv(CVariableTextProperties_wrapper* a, IVariableTextPropertiesCallbackHandler* pCallbackHandler)
+  internal static void CVariableTextPropertiesWrapperSetCallbackHandler(CVariableTextProperties_wrapper* a, IVariableTextPropertiesCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_VariableTextProperties(pCallbackHandler));
   }
 
-  internal static void buf(CPluginPropertiesBase_wrapper* a, IPluginPropertiesBaseCallbackHandler* pCallbackHandler)
+  internal static void CPluginPropertiesBaseWrapperSetCallbackHandler(CPluginPropertiesBase_wrapper* a, IPluginPropertiesBaseCallbackHandler* pCallbackHandler)
   {
     SetDispatcher(a, new EventDispatcher_PluginPropertiesBase(pCallbackHandler));
   }
 
   /// <summary>CPluginPropertiesBase_wrapper::DetachEvents.</summary>
-  internal static void bui(CPluginPropertiesBase_wrapper* a)
+  internal static void CPluginPropertiesBaseWrapperDetachEvents(CPluginPropertiesBase_wrapper* a)
   {
     PropertiesBaseWrapperDetachEvents((CPropertiesBase_wrapper*)a);
   }
 
   /// <summary>~CPropertiesBase_wrapper: detaches the events and frees both handles.</summary>
-  internal static void bly(CPropertiesBase_wrapper* a)
+  internal static void CPropertiesBaseWrapperDestroy(CPropertiesBase_wrapper* a)
   {
     if (*(int*)((byte*)a + 8) != 0)
     {
       PropertiesBaseWrapperDetachEventsIfAttached(a);
-      PropertiesBaseDispatcherRootFree((lc*)((byte*)a + 8));
+      PropertiesBaseDispatcherRootFree((gcroot_EventDispatcher_PropertiesBase*)((byte*)a + 8));
     }
     if (*(int*)((byte*)a + 4) != 0)
-      FreePropertiesHandle((ki*)((byte*)a + 4));
+      FreePropertiesHandle((gcroot_PropertiesBase*)((byte*)a + 4));
   }
 
   #endregion
@@ -346,18 +346,18 @@ internal unsafe partial class Module1
   static FileInfo FileOf(CFileInfo* a)
   {
     CFileInfo_wrapper* wrapper = CFileInfoGetWrapper(a);
-    return wrapper == null ? null : FileInfoRootGet((mb*)wrapper);
+    return wrapper == null ? null : FileInfoRootGet((gcroot_FileInfo*)wrapper);
   }
 
   /// <summary>CFileInfo::operator==: the same file (full name), or both empty.</summary>
-  internal static bool bwi(CFileInfo* a, CFileInfo* b)
+  internal static bool CFileInfoEquals(CFileInfo* a, CFileInfo* b)
   {
     FileInfo fa = FileOf(a), fb = FileOf(b);
     return fa == null || fb == null ? fa == fb : fa.FullName == fb.FullName;
   }
 
   /// <summary>CFileInfo::operator=: its own handle to the source's file.</summary>
-  internal static CFileInfo* bwl(CFileInfo* a, CFileInfo* b)
+  internal static CFileInfo* CFileInfoOperatorAssign(CFileInfo* a, CFileInfo* b)
   {
     if (a == b)
       return a;
@@ -367,33 +367,33 @@ internal unsafe partial class Module1
     if (source != null)
     {
       wrapper = (CFileInfo_wrapper*)@new(8u);
-      FileInfoRootInit((mb*)wrapper, (mb*)source);
+      FileInfoRootInit((gcroot_FileInfo*)wrapper, (gcroot_FileInfo*)source);
     }
     *(int*)a = (int)wrapper;
     return a;
   }
 
   /// <summary>~CFileInfo_wrapper.</summary>
-  internal static void bwy(CFileInfo_wrapper* a)
+  internal static void CFileInfoWrapperDestroy(CFileInfo_wrapper* a)
   {
     if (*(int*)a != 0)
-      FileInfoRootFree((mb*)a);
+      FileInfoRootFree((gcroot_FileInfo*)a);
   }
 
   static Version VersionOf(CVersion* a)
   {
     CVersion_wrapper* wrapper = CVersionGetWrapper(a);
-    return wrapper == null ? null : VersionRootGet((mc*)wrapper);
+    return wrapper == null ? null : VersionRootGet((gcroot_Version*)wrapper);
   }
 
   /// <summary>CVersion::operator==: equal versions, or both empty.</summary>
-  internal static bool bxf(CVersion* a, CVersion* b)
+  internal static bool CVersionEquals(CVersion* a, CVersion* b)
   {
     return object.Equals(VersionOf(a), VersionOf(b));
   }
 
   /// <summary>CVersion::operator=: its own handle to the source's version.</summary>
-  internal static CVersion* bxm(CVersion* a, CVersion* b)
+  internal static CVersion* CVersionOperatorAssign(CVersion* a, CVersion* b)
   {
     if (a == b)
       return a;
@@ -403,57 +403,57 @@ internal unsafe partial class Module1
     if (source != null)
     {
       wrapper = (CVersion_wrapper*)@new(4u);
-      VersionRootInit((mc*)wrapper, (mc*)source);
+      VersionRootInit((gcroot_Version*)wrapper, (gcroot_Version*)source);
     }
     *(CVersion_wrapper**)a = wrapper;
     return a;
   }
 
   /// <summary>Major; -1 for an empty version, as for each part that a System.Version leaves unset.</summary>
-  internal static int bxo(CVersion* a)
+  internal static int CVersionGetMajor(CVersion* a)
   {
     Version v = VersionOf(a);
     return v == null ? -1 : v.Major;
   }
 
-  internal static int bxp(CVersion* a)
+  internal static int CVersionGetMinor(CVersion* a)
   {
     Version v = VersionOf(a);
     return v == null ? -1 : v.Minor;
   }
 
-  internal static int bxq(CVersion* a)
+  internal static int CVersionGetBuild(CVersion* a)
   {
     Version v = VersionOf(a);
     return v == null ? -1 : v.Build;
   }
 
-  internal static int bxr(CVersion* a)
+  internal static int CVersionGetRevision(CVersion* a)
   {
     Version v = VersionOf(a);
     return v == null ? -1 : v.Revision;
   }
 
   /// <summary>CVersion_wrapper(): version 0.0.</summary>
-  internal static CVersion_wrapper* bxx(CVersion_wrapper* a)
+  internal static CVersion_wrapper* CVersionWrapperConstruct(CVersion_wrapper* a)
   {
-    VersionRootInit((mc*)a);
-    VersionRootSet((mc*)a, new Version());
+    VersionRootInit((gcroot_Version*)a);
+    VersionRootSet((gcroot_Version*)a, new Version());
     return a;
   }
 
-  internal static CVersion_wrapper* bxx(CVersion_wrapper* a, int major, int minor, int build, int revision)
+  internal static CVersion_wrapper* CVersionWrapperConstruct(CVersion_wrapper* a, int major, int minor, int build, int revision)
   {
-    VersionRootInit((mc*)a);
-    VersionRootSet((mc*)a, new Version(major, minor, build, revision));
+    VersionRootInit((gcroot_Version*)a);
+    VersionRootSet((gcroot_Version*)a, new Version(major, minor, build, revision));
     return a;
   }
 
   /// <summary>~CVersion_wrapper.</summary>
-  internal static void bxy(CVersion_wrapper* a)
+  internal static void CVersionWrapperDestroy(CVersion_wrapper* a)
   {
     if (*(int*)a != 0)
-      VersionRootFree((mc*)a);
+      VersionRootFree((gcroot_Version*)a);
   }
 
   #endregion

@@ -147,11 +147,11 @@ internal unsafe static double GetWidth (CDoubleRect *a)
 
 internal unsafe static CArchive *WriteRect (CArchive *ar, CDoubleRect *dr)
 {
-  // The four doubles go to ahy in storage order: left, top, right, bottom.
-  ahy(ar, (double*)dr);
-  ahy(ar, (double*)((nint)dr + 8));
-  ahy(ar, (double*)((nint)dr + 16));
-  ahy(ar, (double*)((nint)dr + 24));
+  // The four doubles go to CArchiveWriteDouble in storage order: left, top, right, bottom.
+  CArchiveWriteDouble(ar, (double*)dr);
+  CArchiveWriteDouble(ar, (double*)((nint)dr + 8));
+  CArchiveWriteDouble(ar, (double*)((nint)dr + 16));
+  CArchiveWriteDouble(ar, (double*)((nint)dr + 24));
   return ar;
 }
 
@@ -166,7 +166,7 @@ internal unsafe static CRect *InitRect (CRect *a, int l, int t, int r, int b)
 
 internal unsafe static int ReportError (CMessageException *a, uint nType, uint nMessageID)
 {
-  return AfxMessageBox(cbr((ATL.bl *)((nint)a + 8)), nType, 0u);
+  return AfxMessageBox(CSimpleStringGetString((ATL.CSimpleStringT *)((nint)a + 8)), nType, 0u);
 }
 
 internal unsafe static void DumpObject (CObject *a, CDumpContext *dc)
@@ -311,7 +311,7 @@ internal unsafe static int _AfxInitManaged ()
 
 internal unsafe static CArchive *CopyArchive (CArchive *a, CArchive *arSrc)
 {
-  cbx((ATL.bt *)((nint)a + 20));
+  CStringConstruct((ATL.CStringT *)((nint)a + 20));
   return a;
 }
 
@@ -330,12 +330,12 @@ internal unsafe static CEventLogManager *CreateEventLogManager (CEventLogManager
     CEventLogManager_wrapper* result;
     try {
       if (pWrapper != null) {
-        result = amu(pWrapper);
+        result = CEventLogManagerWrapperConstruct(pWrapper);
       } else {
         result = null;
       }
-      // Set only after amu returns. If construction throws, the finally block frees the raw memory
-      // so nothing leaks. A null allocation stores a null slot.
+      // Set only after CEventLogManagerWrapperConstruct returns. If construction throws, the
+      // finally block frees the raw memory so nothing leaks. A null allocation stores a null slot.
       constructed = true;
     } finally {
       if (!constructed) delete((void*)pWrapper);
@@ -376,7 +376,7 @@ internal unsafe static CEventLogManager_wrapper *GetEventLogManagerWrapper (CEve
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreeEventLogManagerHandle (io *a)
+internal unsafe static void FreeEventLogManagerHandle (gcroot_EventLogManager *a)
 {
   // Converting a zero IntPtr to GCHandle throws InvalidOperationException, so calling this again
   // on the zeroed slot throws rather than freeing twice.
@@ -387,7 +387,7 @@ internal unsafe static void FreeEventLogManagerHandle (io *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Monitoring.EventLogManager GetEventLogManager (io *a)
+internal unsafe static PsmLibrary.Monitoring.EventLogManager GetEventLogManager (gcroot_EventLogManager *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -405,7 +405,7 @@ internal unsafe static void ReleaseEventLogManagerWrapper (CEventLogManager_wrap
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static io *AllocEventLogManagerHandle (io *a)
+internal unsafe static gcroot_EventLogManager *AllocEventLogManagerHandle (gcroot_EventLogManager *a)
 {
   // A normal (strong) handle with no target yet. Whatever is later set through it stays alive
   // until the handle is freed.
@@ -414,7 +414,7 @@ internal unsafe static io *AllocEventLogManagerHandle (io *a)
   return a;
 }
 
-internal unsafe static io *AllocEventLogManagerHandle (io *a, io *r)
+internal unsafe static gcroot_EventLogManager *AllocEventLogManagerHandle (gcroot_EventLogManager *a, gcroot_EventLogManager *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -427,7 +427,7 @@ internal unsafe static io *AllocEventLogManagerHandle (io *a, io *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static io *SetEventLogManager (io *a, PsmLibrary.Monitoring.EventLogManager t)
+internal unsafe static gcroot_EventLogManager *SetEventLogManager (gcroot_EventLogManager *a, PsmLibrary.Monitoring.EventLogManager t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -470,7 +470,7 @@ internal unsafe static CPswCompany_wrapper *GetCompanyWrapper (CPswCompany *a)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreeCompanyHandle (ip *a)
+internal unsafe static void FreeCompanyHandle (gcroot_PswCompany *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -478,7 +478,7 @@ internal unsafe static void FreeCompanyHandle (ip *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Runtime.Remoting.PswCompany GetCompany (ip *a)
+internal unsafe static PsmLibrary.Runtime.Remoting.PswCompany GetCompany (gcroot_PswCompany *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -499,14 +499,14 @@ internal unsafe static void ReleaseCompanyWrapper (CPswCompany_wrapper* a)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static ip *AllocCompanyHandle (ip *a)
+internal unsafe static gcroot_PswCompany *AllocCompanyHandle (gcroot_PswCompany *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static ip *AllocCompanyHandle (ip *a, ip *r)
+internal unsafe static gcroot_PswCompany *AllocCompanyHandle (gcroot_PswCompany *a, gcroot_PswCompany *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -517,7 +517,7 @@ internal unsafe static ip *AllocCompanyHandle (ip *a, ip *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static ip *SetCompany (ip *a, PsmLibrary.Runtime.Remoting.PswCompany t)
+internal unsafe static gcroot_PswCompany *SetCompany (gcroot_PswCompany *a, PsmLibrary.Runtime.Remoting.PswCompany t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -553,7 +553,7 @@ internal unsafe static void *DeletePrinterWrapper (CPswPrinter_wrapper* a, uint 
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreePrinterHandle (iq *a)
+internal unsafe static void FreePrinterHandle (gcroot_PswPrinter *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -561,7 +561,7 @@ internal unsafe static void FreePrinterHandle (iq *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Runtime.Remoting.PswPrinter GetPrinter (iq *a)
+internal unsafe static PsmLibrary.Runtime.Remoting.PswPrinter GetPrinter (gcroot_PswPrinter *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -577,14 +577,14 @@ internal unsafe static void ReleasePrinterWrapper (CPswPrinter_wrapper* a)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iq *AllocPrinterHandle (iq *a)
+internal unsafe static gcroot_PswPrinter *AllocPrinterHandle (gcroot_PswPrinter *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static iq *AllocPrinterHandle (iq *a, iq *r)
+internal unsafe static gcroot_PswPrinter *AllocPrinterHandle (gcroot_PswPrinter *a, gcroot_PswPrinter *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -595,7 +595,7 @@ internal unsafe static iq *AllocPrinterHandle (iq *a, iq *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iq *SetPrinter (iq *a, PsmLibrary.Runtime.Remoting.PswPrinter t)
+internal unsafe static gcroot_PswPrinter *SetPrinter (gcroot_PswPrinter *a, PsmLibrary.Runtime.Remoting.PswPrinter t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -641,7 +641,7 @@ internal unsafe static CPswPublicationType_wrapper *GetPublicationTypeWrapper (C
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreePublicationTypeHandle (ir *a)
+internal unsafe static void FreePublicationTypeHandle (gcroot_PswPublicationType *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -649,7 +649,7 @@ internal unsafe static void FreePublicationTypeHandle (ir *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Runtime.Remoting.PswPublicationType GetPublicationType (ir *a)
+internal unsafe static PsmLibrary.Runtime.Remoting.PswPublicationType GetPublicationType (gcroot_PswPublicationType *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -665,14 +665,14 @@ internal unsafe static void ReleasePublicationTypeWrapper (CPswPublicationType_w
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static ir *AllocPublicationTypeHandle (ir *a)
+internal unsafe static gcroot_PswPublicationType *AllocPublicationTypeHandle (gcroot_PswPublicationType *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static ir *AllocPublicationTypeHandle (ir *a, ir *r)
+internal unsafe static gcroot_PswPublicationType *AllocPublicationTypeHandle (gcroot_PswPublicationType *a, gcroot_PswPublicationType *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -683,7 +683,7 @@ internal unsafe static ir *AllocPublicationTypeHandle (ir *a, ir *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static ir *SetPublicationType (ir *a, PsmLibrary.Runtime.Remoting.PswPublicationType t)
+internal unsafe static gcroot_PswPublicationType *SetPublicationType (gcroot_PswPublicationType *a, PsmLibrary.Runtime.Remoting.PswPublicationType t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -694,13 +694,14 @@ internal unsafe static ir *SetPublicationType (ir *a, PsmLibrary.Runtime.Remotin
 internal unsafe static CPswPublisher *InitPublisher (CPswPublisher *a)
 {
   {
-    // Same guarded construction as CreateEventLogManager: the memory is freed if apv throws.
+    // Same guarded construction as CreateEventLogManager: the memory is freed if
+    // CPswPublisherWrapperConstruct throws.
     CPswPublisher_wrapper* pWrapper = (CPswPublisher_wrapper*) @new(unchecked((uint)4));
     bool constructed = false;
     CPswPublisher_wrapper* result;
     try {
       if (pWrapper != null) {
-        result = apv(pWrapper);
+        result = CPswPublisherWrapperConstruct(pWrapper);
       } else {
         result = null;
       }
@@ -749,7 +750,7 @@ internal unsafe static CPswPublisher_wrapper *GetPublisherWrapper (CPswPublisher
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreePublisherHandle (iu *a)
+internal unsafe static void FreePublisherHandle (gcroot_PswPublisher *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -757,7 +758,7 @@ internal unsafe static void FreePublisherHandle (iu *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Runtime.Remoting.PswPublisher GetPublisher (iu *a)
+internal unsafe static PsmLibrary.Runtime.Remoting.PswPublisher GetPublisher (gcroot_PswPublisher *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -773,14 +774,14 @@ internal unsafe static void ReleasePublisherWrapper (CPswPublisher_wrapper* a)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iu *AllocPublisherHandle (iu *a)
+internal unsafe static gcroot_PswPublisher *AllocPublisherHandle (gcroot_PswPublisher *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static iu *AllocPublisherHandle (iu *a, iu *r)
+internal unsafe static gcroot_PswPublisher *AllocPublisherHandle (gcroot_PswPublisher *a, gcroot_PswPublisher *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -791,7 +792,7 @@ internal unsafe static iu *AllocPublisherHandle (iu *a, iu *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iu *SetPublisher (iu *a, PsmLibrary.Runtime.Remoting.PswPublisher t)
+internal unsafe static gcroot_PswPublisher *SetPublisher (gcroot_PswPublisher *a, PsmLibrary.Runtime.Remoting.PswPublisher t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -811,7 +812,7 @@ internal unsafe static void DestroyTemplate (CPswTemplate *a)
     CPswTemplate_wrapper* pWrapper;
     pWrapper = (CPswTemplate_wrapper*)*(int*)a;
     if (pWrapper != null) {
-      aqn(pWrapper);
+      CPswTemplateWrapperDestroy(pWrapper);
       delete((void*)pWrapper);
     }
   }
@@ -819,7 +820,7 @@ internal unsafe static void DestroyTemplate (CPswTemplate *a)
 
 internal unsafe static void *DeleteTemplateWrapper (CPswTemplate_wrapper* a, uint b)
 {
-  aqn(a);
+  CPswTemplateWrapperDestroy(a);
   if ((b & 1) != 0) {
     delete((void*)a);
   }
@@ -828,16 +829,16 @@ internal unsafe static void *DeleteTemplateWrapper (CPswTemplate_wrapper* a, uin
 
 internal unsafe static void SetTemplateCallbackHandler (CPswTemplate *a, IPswTemplateCallbackHandler *pCallbackHandler)
 {
-  aqq((CPswTemplate_wrapper*)*(int*)a, pCallbackHandler);
+  CPswTemplateWrapperSetCallbackHandler((CPswTemplate_wrapper*)*(int*)a, pCallbackHandler);
 }
 
 internal unsafe static void CallTemplateWrapper (CPswTemplate *a)
 {
-  aqr((CPswTemplate_wrapper*)*(int*)a);
+  CPswTemplateWrapperCall((CPswTemplate_wrapper*)*(int*)a);
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreeTemplateHandle (iv *a)
+internal unsafe static void FreeTemplateHandle (gcroot_PswTemplate *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -845,7 +846,7 @@ internal unsafe static void FreeTemplateHandle (iv *a)
   *(int*)a = 0;
 }
 
-internal unsafe static PsmLibrary.Runtime.Remoting.PswTemplate GetTemplate (iv *a)
+internal unsafe static PsmLibrary.Runtime.Remoting.PswTemplate GetTemplate (gcroot_PswTemplate *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -853,14 +854,14 @@ internal unsafe static PsmLibrary.Runtime.Remoting.PswTemplate GetTemplate (iv *
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iv *AllocTemplateHandle (iv *a)
+internal unsafe static gcroot_PswTemplate *AllocTemplateHandle (gcroot_PswTemplate *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static iv *AllocTemplateHandle (iv *a, iv *r)
+internal unsafe static gcroot_PswTemplate *AllocTemplateHandle (gcroot_PswTemplate *a, gcroot_PswTemplate *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -871,7 +872,7 @@ internal unsafe static iv *AllocTemplateHandle (iv *a, iv *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iv *SetTemplate (iv *a, PsmLibrary.Runtime.Remoting.PswTemplate t)
+internal unsafe static gcroot_PswTemplate *SetTemplate (gcroot_PswTemplate *a, PsmLibrary.Runtime.Remoting.PswTemplate t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -880,14 +881,14 @@ internal unsafe static iv *SetTemplate (iv *a, PsmLibrary.Runtime.Remoting.PswTe
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iw *AllocDispatcherHandle (iw *a)
+internal unsafe static gcroot_EventDispatcher_PswTemplate *AllocDispatcherHandle (gcroot_EventDispatcher_PswTemplate *a)
 {
   System.IntPtr aptr = (System.IntPtr) System.Runtime.InteropServices.GCHandle.Alloc(null);
   *(int*)a = (int)aptr.ToPointer();
   return a;
 }
 
-internal unsafe static iw *AllocDispatcherHandle (iw *a, iw *r)
+internal unsafe static gcroot_EventDispatcher_PswTemplate *AllocDispatcherHandle (gcroot_EventDispatcher_PswTemplate *a, gcroot_EventDispatcher_PswTemplate *r)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)r);
   System.Runtime.InteropServices.GCHandle ghandle0 = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -898,7 +899,7 @@ internal unsafe static iw *AllocDispatcherHandle (iw *a, iw *r)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static void FreeDispatcherHandle (iw *a)
+internal unsafe static void FreeDispatcherHandle (gcroot_EventDispatcher_PswTemplate *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -907,7 +908,7 @@ internal unsafe static void FreeDispatcherHandle (iw *a)
 }
 
 [System.Diagnostics.DebuggerStepThrough()]
-internal unsafe static iw *SetDispatcher (iw *a, EventDispatcher_PswTemplate t)
+internal unsafe static gcroot_EventDispatcher_PswTemplate *SetDispatcher (gcroot_EventDispatcher_PswTemplate *a, EventDispatcher_PswTemplate t)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);
@@ -915,7 +916,7 @@ internal unsafe static iw *SetDispatcher (iw *a, EventDispatcher_PswTemplate t)
   return a;
 }
 
-internal unsafe static EventDispatcher_PswTemplate GetDispatcher (iw *a)
+internal unsafe static EventDispatcher_PswTemplate GetDispatcher (gcroot_EventDispatcher_PswTemplate *a)
 {
   System.IntPtr aptr = new System.IntPtr(*(int*)a);
   System.Runtime.InteropServices.GCHandle ghandle = ((System.Runtime.InteropServices.GCHandle) aptr);

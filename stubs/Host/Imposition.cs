@@ -70,7 +70,7 @@ namespace Host
             handler->OnLayoutIsSkipped = (delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)&Skipped;
             handler->OnLayoutIsBlank = (delegate*<ILibraryMultiUpCallbackHandler*, int, int, byte>)&Blank;
             handler->OnGetNumberOfLayoutCopies = (delegate*<ILibraryMultiUpCallbackHandler*, int, int, int>)&Copies;
-            mg* dispatcher = Module1.DispatcherRootInit((mg*)Module1.@new(8u));
+            gcroot_EventDispatcher_LibraryMultiUp* dispatcher = Module1.DispatcherRootInit((gcroot_EventDispatcher_LibraryMultiUp*)Module1.@new(8u));
             Module1.DispatcherRootSet(dispatcher, new EventDispatcher_LibraryMultiUp(handler));
             Module1.DispatcherRootGet(dispatcher).Subscribe();
             try

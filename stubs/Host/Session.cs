@@ -25,10 +25,10 @@ namespace Host
         internal static void Start(Records records, string languageCode)
         {
             Records = records;
-            ATL.bt* code = (ATL.bt*)Module1.@new(8u);
+            ATL.CStringT* code = (ATL.CStringT*)Module1.@new(8u);
             Module1.CStringSet(code, languageCode);
             Module1.SetLanguageCode(code);
-            Module1.cbw(code);
+            Module1.CStringDestroy(code);
             Module1.delete(code);
             if (library != null)
                 return;

@@ -92,14 +92,14 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CStringT(PCXSTR), for the host: the CString holds a copy of value.</summary>
-  internal static void CStringSet(bt* a, string value)
+  internal static void CStringSet(CStringT* a, string value)
   {
     fixed (char* text = value)
       *(int*)a = CopyText(text);
   }
 
   /// <summary>CSimpleStringT::GetString.</summary>
-  internal static char* cbr(bl* a)
+  internal static char* CSimpleStringGetString(CSimpleStringT* a)
   {
     if (*(int*)a != 0)
       return (char*)*(int*)a;
@@ -109,42 +109,42 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CStringT(): empty.</summary>
-  internal static bt* cbx(bt* a)
+  internal static CStringT* CStringConstruct(CStringT* a)
   {
     *(int*)a = 0;
     return a;
   }
 
   /// <summary>CStringT(const CStringT&amp;).</summary>
-  internal static bt* cbx(bt* a, bt* b)
+  internal static CStringT* CStringConstruct(CStringT* a, CStringT* b)
   {
-    *(int*)a = CopyText(cbr((bl*)b));
+    *(int*)a = CopyText(CSimpleStringGetString((CSimpleStringT*)b));
     return a;
   }
 
   /// <summary>~CStringT.</summary>
-  internal static void cbw(bt* a)
+  internal static void CStringDestroy(CStringT* a)
   {
     delete((void*)*(int*)a);
     *(int*)a = 0;
   }
 
   /// <summary>CStringT::operator=(const CStringT&amp;).</summary>
-  internal static bt* cbv(bt* a, bt* b)
+  internal static CStringT* CStringAssign(CStringT* a, CStringT* b)
   {
     if (a != b)
     {
-      int copy = CopyText(cbr((bl*)b));
-      cbw(a);
+      int copy = CopyText(CSimpleStringGetString((CSimpleStringT*)b));
+      CStringDestroy(a);
       *(int*)a = copy;
     }
     return a;
   }
 
   /// <summary>CStringT::Compare: negative, 0 or positive, ordinal as wcscmp.</summary>
-  internal static int ccc(bt* a, char* psz)
+  internal static int CStringCompare(CStringT* a, char* psz)
   {
-    return Math.Sign(string.CompareOrdinal(new string(cbr((bl*)a)), new string(psz)));
+    return Math.Sign(string.CompareOrdinal(new string(CSimpleStringGetString((CSimpleStringT*)a)), new string(psz)));
   }
 
   #endregion
@@ -185,36 +185,36 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CArray&lt;CNotification&gt;::SetSize.</summary>
-  internal static void awl(jh* a, int nNewSize, int nGrowBy)
+  internal static void CNotificationArraySetSize(CArray_CNotification* a, int nNewSize, int nGrowBy)
   {
     ArraySetSize(a, nNewSize, 4, &DestroyNotification);
   }
 
   /// <summary>CArray&lt;CColorSpace&gt;::SetSize.</summary>
-  internal static void awn(ji* a, int nNewSize, int nGrowBy)
+  internal static void CColorSpaceArraySetSize(CArray_CColorSpace* a, int nNewSize, int nGrowBy)
   {
     ArraySetSize(a, nNewSize, 8, &DestroyColorSpace);
   }
 
   /// <summary>CArray&lt;CPropertiesBase*&gt;::SetSize.</summary>
-  internal static void beh(kr* a, int nNewSize, int nGrowBy)
+  internal static void CPropertiesArraySetSize(CPropertiesArray* a, int nNewSize, int nGrowBy)
   {
     ArraySetSize(a, nNewSize, 4, null);
   }
 
   static void DestroyString(void* element)
   {
-    cbw((bt*)element);
+    CStringDestroy((CStringT*)element);
   }
 
   /// <summary>CStringArray::SetAtGrow.</summary>
-  internal static void cce(CStringArray* a, int nIndex, bt* newElement)
+  internal static void CStringArraySetAtGrow(CStringArray* a, int nIndex, CStringT* newElement)
   {
     if (nIndex < 0)
       AfxThrowInvalidArgException();
     if (nIndex >= *((int*)a + 2))
       ArraySetSize(a, nIndex + 1, 4, &DestroyString);
-    cbv((bt*)(nIndex * 4 + *((int*)a + 1)), newElement);
+    CStringAssign((CStringT*)(nIndex * 4 + *((int*)a + 1)), newElement);
   }
 
   #endregion
@@ -247,12 +247,12 @@ internal unsafe partial class Module1
   internal static void ArchiveClose(CArchive* ar)
   {
     delete((void*)*(int*)((byte*)ar + 28));
-    cbw((bt*)((byte*)ar + 20));
+    CStringDestroy((CStringT*)((byte*)ar + 20));
     *(int*)((byte*)ar + 28) = 0;
   }
 
   /// <summary>CArchive::Write.</summary>
-  internal static void ccu(CArchive* ar, void* lpBuf, uint nMax)
+  internal static void CArchiveWrite(CArchive* ar, void* lpBuf, uint nMax)
   {
     if ((*(uint*)((byte*)ar + 24) & 1) != 0)
       AfxThrowArchiveException(2, 0);
@@ -272,7 +272,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CArchive::Read: the bytes read, fewer at the end of the data.</summary>
-  internal static uint cct(CArchive* ar, void* lpBuf, uint nMax)
+  internal static uint CArchiveRead(CArchive* ar, void* lpBuf, uint nMax)
   {
     if ((*(uint*)((byte*)ar + 24) & 1) == 0)
       AfxThrowArchiveException(4, 0);
@@ -284,23 +284,23 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CArchive::operator&lt;&lt;(double).</summary>
-  internal static CArchive* ahy(CArchive* ar, double* d)
+  internal static CArchive* CArchiveWriteDouble(CArchive* ar, double* d)
   {
-    ccu(ar, d, 8);
+    CArchiveWrite(ar, d, 8);
     return ar;
   }
 
   /// <summary>CArchive::WriteCount: a WORD, or 0xFFFF and a DWORD.</summary>
-  internal static void ccr(CArchive* ar, uint dwCount)
+  internal static void CArchiveWriteCount(CArchive* ar, uint dwCount)
   {
     ushort word = dwCount < 0xFFFF ? (ushort)dwCount : (ushort)0xFFFF;
-    ccu(ar, &word, 2);
+    CArchiveWrite(ar, &word, 2);
     if (word == 0xFFFF)
-      ccu(ar, &dwCount, 4);
+      CArchiveWrite(ar, &dwCount, 4);
   }
 
   /// <summary>CArchive::ReadCount.</summary>
-  internal static uint ccq(CArchive* ar)
+  internal static uint CArchiveReadCount(CArchive* ar)
   {
     ushort word;
     ReadExact(ar, &word, 2);

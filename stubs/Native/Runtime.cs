@@ -55,28 +55,28 @@ internal unsafe partial class Module1
   internal static __enative_startup_state __native_startup_state;
 
   // CurrentDomain: Initialized, Uninitialized, IsDefaultDomain and the four progress states.
-  internal static int agb;
-  internal static int afr;
-  internal static bool afw;
-  internal static Progress.State age;
-  internal static Progress.State afz;
-  internal static Progress.State agh;
-  internal static Progress.State afu;
+  internal static int currentDomainInitialized;
+  internal static int currentDomainUninitialized;
+  internal static bool currentDomainIsDefaultDomain;
+  internal static Progress.State currentDomainFirstState;
+  internal static Progress.State currentDomainSecondState;
+  internal static Progress.State currentDomainThirdState;
+  internal static Progress.State currentDomainFourthState;
 
   // DefaultDomain: InitializedPerProcess, InitializedNative, Entered, InitializedNativeFromCCTOR.
-  internal static bool agj;
-  internal static bool agl;
-  internal static bool agk;
-  internal static bool agu;
+  internal static bool defaultDomainInitializedPerProcess;
+  internal static bool defaultDomainInitializedNative;
+  internal static bool defaultDomainEntered;
+  internal static bool defaultDomainInitializedNativeFromCctor;
 
   // AllDomains: Count.
-  internal static int agm;
+  internal static int allDomainsCount;
 
   // The process's at-exit list: begin, end and size (in four-byte entries). The entries are
   // function pointers; the fields are void* because Mono cannot load function-pointer-typed fields.
-  internal static void* ahb;
-  internal static void* ahc;
-  internal static uint aha;
+  internal static void* __onexitbegin_m;
+  internal static void* __onexitend_m;
+  internal static uint __exit_list_size;
 
   // The appdomain's at-exit list.
   internal static void* __onexitbegin_app_domain;
@@ -87,70 +87,70 @@ internal unsafe partial class Module1
   static readonly List<EventHandler> uninitializers = new List<EventHandler>();
 
   /// <summary>DefaultDomain::HasPerProcess: whether there are per-process initialisers (none here).</summary>
-  internal static bool bzv()
+  internal static bool DefaultDomainHasPerProcess()
   {
     return false;
   }
 
   /// <summary>DefaultDomain::HasNative: whether there is native code to initialise (none here).</summary>
-  internal static bool bzw()
+  internal static bool DefaultDomainHasNative()
   {
     return false;
   }
 
   /// <summary>DefaultDomain::Initialize: the default domain is this one.</summary>
-  internal static void bzz()
+  internal static void DefaultDomainInitialize()
   {
-    agk = true;
+    defaultDomainEntered = true;
   }
 
   /// <summary>LanguageSupport::_Initialize: marks the domain initialised and registers its unload.</summary>
-  internal static void can(LanguageSupport* a)
+  internal static void LanguageSupportInitialize(LanguageSupport* a)
   {
-    afw = AppDomain.CurrentDomain.IsDefaultAppDomain();
-    if (afw)
+    currentDomainIsDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
+    if (currentDomainIsDefaultDomain)
       InitializeDefaultAppDomain(a);
     _initatexit_app_domain();
     InitializeUnloadEvents(a);
-    agb = 1;
+    currentDomainInitialized = 1;
   }
 
   /// <summary>LanguageSupport::UninitializeDefaultDomain.</summary>
-  internal static void caq()
+  internal static void LanguageSupportUninitializeDefaultDomain()
   {
     UninitializeDefaultDomain(null);
   }
 
-  internal static void cba()
+  internal static void InitializeAtExitLock()
   {
     atExitLock = new object();
   }
 
-  internal static bool cbb()
+  internal static bool IsAtExitLockInitialized()
   {
     return atExitLock != null;
   }
 
   /// <summary>Handle&lt;Object^&gt;::Set: a handle to the value in word 0 (freed first if set).</summary>
-  internal static void cbn(mm* a, object value)
+  internal static void HandleObjectSet(Handle_Object* a, object value)
   {
     if (*(int*)a != 0)
       GCHandle.FromIntPtr(new IntPtr(*(int*)a)).Free();
     *(int*)a = value == null ? 0 : (int)GCHandle.ToIntPtr(GCHandle.Alloc(value));
   }
 
-  internal static void cda(string message, Exception inner)
+  internal static void ThrowModuleLoadException(string message, Exception inner)
   {
     throw new ModuleLoadException(message, inner);
   }
 
-  internal static void cdc(Exception inner, Exception nested)
+  internal static void ThrowNestedModuleLoadException(Exception inner, Exception nested)
   {
     throw new ModuleLoadException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", nested ?? inner);
   }
 
   /// <summary>RegisterModuleUninitializer: the handler runs when the domain unloads or the process exits.</summary>
-  internal static void cdd(EventHandler handler)
+  internal static void RegisterModuleUninitializer(EventHandler handler)
   {
     lock (uninitializers)
       uninitializers.Add(handler);
@@ -159,7 +159,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>The appdomain exit callback that RegisterAppDomainExitCallback registers.</summary>
-  internal static void cbf()
+  internal static void AppDomainExitCallback()
   {
   }
 
@@ -206,7 +206,7 @@ internal unsafe partial class Module1
 
   internal static void _exit_callback()
   {
-    RunAtExit(ref ahb, ref ahc);
+    RunAtExit(ref __onexitbegin_m, ref __onexitend_m);
   }
 
   internal static void _cexit()

@@ -161,343 +161,343 @@ internal struct CDoublePoint
 /// <summary>CArray<CNotification> (4-byte elements): vptr, m_pData @4, m_nSize @8, m_nMaxSize @12, m_nGrowBy @16.</summary>
 [StructLayout(LayoutKind.Sequential, Size=20)]
 [NativeCppClass]
-internal struct jh
+internal struct CArray_CNotification
 {
 }
 
 /// <summary>CArray<CColorSpace> (8-byte elements): vptr, m_pData @4, m_nSize @8, m_nMaxSize @12, m_nGrowBy @16.</summary>
 [StructLayout(LayoutKind.Sequential, Size=20)]
 [NativeCppClass]
-internal struct ji
+internal struct CArray_CColorSpace
 {
 }
 
 /// <summary>CArray<CString> (4-byte elements): vptr, m_pData @4, m_nSize @8, m_nMaxSize @12, m_nGrowBy @16.</summary>
 [StructLayout(LayoutKind.Sequential, Size=20)]
 [NativeCppClass]
-internal struct jr
+internal struct CArray_CString
 {
 }
 
 /// <summary>CArray<CPropertiesBase*>: vptr, m_pData @4, m_nSize @8, m_nMaxSize @12, m_nGrowBy @16.</summary>
 [StructLayout(LayoutKind.Sequential, Size=20)]
 [NativeCppClass]
-internal struct ke
+internal struct CArray_CPropertiesBasePtr
 {
 }
 
 /// <summary>CArray<CPropertiesBase*>, serialisable: vptr, m_pData @4, m_nSize @8, m_nMaxSize @12, m_nGrowBy @16.</summary>
 [StructLayout(LayoutKind.Sequential, Size=20)]
 [NativeCppClass]
-internal struct kr
+internal struct CPropertiesArray
 {
 }
 
 /// <summary>CWinFormsControl<PropertyGridEx>: a CWnd (m_hWnd @32, m_pCtrlSite @80).</summary>
 [StructLayout(LayoutKind.Sequential, Size=88)]
 [NativeCppClass]
-internal struct kj
+internal struct CWinFormsControl_PropertyGridEx
 {
 }
 
 /// <summary>the C runtime's Handle<Object^>: a GCHandle.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct mm
+internal struct Handle_Object
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct io
+internal struct gcroot_EventLogManager
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ip
+internal struct gcroot_PswCompany
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct iq
+internal struct gcroot_PswPrinter
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ir
+internal struct gcroot_PswPublicationType
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct iu
+internal struct gcroot_PswPublisher
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct iv
+internal struct gcroot_PswTemplate
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct iw
+internal struct gcroot_EventDispatcher_PswTemplate
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct iy
+internal struct gcroot_CMColor
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jj
+internal struct gcroot_ColorManager
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jk
+internal struct gcroot_ColorSpace
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jq
+internal struct gcroot_ICCProfile
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jx
+internal struct gcroot_EventDispatcher_LibraryPSMailAPI
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jy
+internal struct gcroot_Notification
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct jz
+internal struct gcroot_PluginLibrary
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ka
+internal struct gcroot_PluginManager
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kc
+internal struct gcroot_Object
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kf
+internal struct gcroot_CWinFormsEventsHelper
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kh
+internal struct gcroot_EventDispatcher_PropertyGridEx
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ki
+internal struct gcroot_PropertiesBase
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kv
+internal struct gcroot_PsmPlugin
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kw
+internal struct gcroot_EventDispatcher_PsmPlugin
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ky
+internal struct gcroot_Seperation
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct kz
+internal struct gcroot_TiffEps
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct la
+internal struct gcroot_DataFieldProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lb
+internal struct gcroot_EventDispatcher_DataFieldProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lc
+internal struct gcroot_EventDispatcher_PropertiesBase
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct le
+internal struct gcroot_LayoutProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lf
+internal struct gcroot_EventDispatcher_LayoutProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lg
+internal struct gcroot_RegionalSettingsProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lh
+internal struct gcroot_EventDispatcher_RegionalSettingsProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lj
+internal struct gcroot_ImageObjectProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ll
+internal struct gcroot_EventDispatcher_ImageObjectProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ln
+internal struct gcroot_PDFPageProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lq
+internal struct gcroot_EventDispatcher_PDFPageProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lt
+internal struct gcroot_PluginPropertiesBase
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lv
+internal struct gcroot_EventDispatcher_PluginPropertiesBase
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct lx
+internal struct gcroot_VariableTextProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct ma
+internal struct gcroot_EventDispatcher_VariableTextProperties
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct mb
+internal struct gcroot_FileInfo
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct mc
+internal struct gcroot_Version
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct mg
+internal struct gcroot_EventDispatcher_LibraryMultiUp
 {
 }
 
 /// <summary>gcroot<T^>: one GCHandle in word 0.</summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 [NativeCppClass]
-internal struct mi
+internal struct gcroot_String
 {
 }
 
@@ -958,7 +958,7 @@ namespace ATL
   /// <summary>CSimpleStringT: the pointer to its UTF-16 characters in word 0.</summary>
   [StructLayout(LayoutKind.Sequential, Size=8)]
   [NativeCppClass]
-  internal struct bl
+  internal struct CSimpleStringT
   {
   }
 

@@ -30,7 +30,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CWinFormsControl::CreateManagedControl: the control, placed in the parent window, behind a new control site.</summary>
-  internal static int bdg(kj* a, Type type, uint dwStyle, tagRECT* rect, CWnd* pParentWnd, int nID)
+  internal static int CreateManagedControl(CWinFormsControl_PropertyGridEx* a, Type type, uint dwStyle, tagRECT* rect, CWnd* pParentWnd, int nID)
   {
     Control control = (Control)Activator.CreateInstance(type);
     control.Bounds = Rectangle.FromLTRB(*(int*)rect, *((int*)rect + 1), *((int*)rect + 2), *((int*)rect + 3));
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
   }
 
   /// <summary>~CWnd: destroys the window and its control site.</summary>
-  internal static void ccv(CWnd* a)
+  internal static void CWndDestroy(CWnd* a)
   {
     CWinFormsControlSite* site = *(CWinFormsControlSite**)((byte*)a + 80);
     if (site != null)
@@ -64,22 +64,22 @@ internal unsafe partial class Module1
   }
 
   /// <summary>CWinFormsControlSite::OnHandleCreatedHandler: the stand-in reads the handle from the control when asked.</summary>
-  internal static void ccp(CWinFormsControlSite* a)
+  internal static void CWinFormsControlSiteOnHandleCreated(CWinFormsControlSite* a)
   {
   }
 
   /// <summary>COleControlSite::DetachWindow: nothing is attached in the stand-in.</summary>
-  internal static void cco(COleControlSite* a)
+  internal static void COleControlSiteDetachWindow(COleControlSite* a)
   {
   }
 
   /// <summary>~COleControlSiteOrWnd: the stand-in's sites are freed with their window.</summary>
-  internal static void ccg(COleControlSiteOrWnd* a)
+  internal static void COleControlSiteOrWndDestroy(COleControlSiteOrWnd* a)
   {
   }
 
   /// <summary>CControlCreationInfo(): no handle yet.</summary>
-  internal static CControlCreationInfo* ccn(CControlCreationInfo* a)
+  internal static CControlCreationInfo* CControlCreationInfoConstruct(CControlCreationInfo* a)
   {
     *(int*)a = 0;
     *((int*)a + 1) = 0;

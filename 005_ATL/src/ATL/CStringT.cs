@@ -11,18 +11,18 @@ namespace ATL
   [NativeCppClass]
   [MiscellaneousBits(64)]
   [DebugInfoInPDB]
-  internal struct bt
+  internal struct CStringT
   {
     [SpecialName]
-    public static unsafe void cdf(bt* a, bt* b)
+    public static unsafe void MarshalCopy(CStringT* a, CStringT* b)
     {
-      Module1.cbx(a, b);
+      Module1.CStringConstruct(a, b);
     }
 
     [SpecialName]
-    public static unsafe void cdg(bt* a)
+    public static unsafe void MarshalDestroy(CStringT* a)
     {
-      Module1.cbw(a);
+      Module1.CStringDestroy(a);
     }
   }
 }
