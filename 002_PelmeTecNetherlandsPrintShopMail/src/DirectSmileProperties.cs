@@ -132,8 +132,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
         private SnapToLayout snapFrameToLayout = SnapToLayout.Undefined;
 
-        [GlobalizedDisplayName(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Snap Frame to Layout")]
-        [GlobalizedDescription(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Snap Frame to Layout Description")]
+        [GlobalizedDisplayName(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Snap Frame to Layout")]
+        [GlobalizedDescription(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Snap Frame to Layout Description")]
         [GlobalizedCategory(typeof(PluginPropertiesBase), "PelmeTec.Netherlands.PrintShopMail60.Resources.Languages", "en-US", "Frame", 1)]
         [RefreshProperties(RefreshProperties.All)]
         [PropertyOrder(1)]
@@ -188,9 +188,9 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
         private string host = GLOBALS_DS.LastKnownHost;
 
-        [GlobalizedDisplayName(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Host")]
-        [GlobalizedDescription(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Host Description")]
-        [GlobalizedCategory(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "DirectSmile", 15)]
+        [GlobalizedDisplayName(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Host")]
+        [GlobalizedDescription(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Host Description")]
+        [GlobalizedCategory(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "DirectSmile", 15)]
         [Editor(typeof(DSConnectionEditor), typeof(UITypeEditor))]
         [MergableProperty(false)]
         [TypeConverter(typeof(TypeConverter))]
@@ -230,9 +230,9 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
         private string imageSet = string.Empty;
 
-        [GlobalizedDisplayName(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Image Set")]
-        [GlobalizedDescription(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "Image Set Description")]
-        [GlobalizedCategory(typeof(DirectSmileProperties), "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages", "en-US", "DirectSmile", 15)]
+        [GlobalizedDisplayName(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Image Set")]
+        [GlobalizedDescription(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "Image Set Description")]
+        [GlobalizedCategory(typeof(DirectSmileProperties), CONSTANTS.Properties.LanguageNamespace, CONSTANTS.Properties.DefaultLanguage, "DirectSmile", 15)]
         [Editor(typeof(DSConnectionEditor), typeof(UITypeEditor))]
         [MergableProperty(false)]
         [TypeConverter(typeof(TypeConverter))]
@@ -490,7 +490,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
                 default:
 
-                    break; ;
+                    break;
             }
         }
 
@@ -545,10 +545,10 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
             return new Bounds(left, top, width, height);
         }
 
-        bool FloatEquals(float obj1, float obj2)
+        bool FloatEquals(float value1, float value2)
         {
             // The tolerance is 10^-3 points.
-            return Math.Abs(obj1 - obj2) < Math.Pow(10, -3);
+            return Math.Abs(value1 - value2) < Math.Pow(10, -3);
         }
 
 

@@ -61,7 +61,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 			}
 		}
 
-		internal bool isImageReady (QualityType quality) 
+		internal bool IsImageReady (QualityType quality) 
 		{
 			DirectSmileProperties backOfficeProperties = base.Properties as DirectSmileProperties;
 
@@ -85,7 +85,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 		protected override void OnPrint(PaintEventArgs e) 
 		{
 			base.OnPrint (e);
-			drawForegroundImage (e);
+			DrawForegroundImage (e);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 		/// Called by the OnPrint method.
 		/// </summary>
 		/// <param name="e">PaintEventArgs</param>
-		private void drawForegroundImage (PaintEventArgs e) 
+		private void DrawForegroundImage (PaintEventArgs e) 
 		{
 			DirectSmileProperties properties = this.Properties as DirectSmileProperties;
 
@@ -160,7 +160,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 			{
 				// Preview draws only an image already in the cache; a missing image leaves the
 				// layer blank rather than waiting.
-				if (this.isImageReady (QualityType.Preview)) 
+				if (this.IsImageReady (QualityType.Preview)) 
 				{
 					string imageKey = this._requestImageKeyHandler (LayerType.Foreground, QualityType.Preview);
 					Image image = cachedImage.GetImage (imageKey);

@@ -445,8 +445,8 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                     this.properties.Host = element["Host"].InnerText;
                     this.properties.Port = element["Port"].InnerText;
                     this.properties.ImageSet = element["ImageSet"].InnerText;
-                    string sntl = element["SnapFrameToLayout"].InnerText;
-                    this.properties.SnapFrameToLayout = (DirectSmileProperties.SnapToLayout)TypeDescriptor.GetConverter(this.properties.SnapFrameToLayout).ConvertFromString(sntl);
+                    string snapFrameToLayout = element["SnapFrameToLayout"].InnerText;
+                    this.properties.SnapFrameToLayout = (DirectSmileProperties.SnapToLayout)TypeDescriptor.GetConverter(this.properties.SnapFrameToLayout).ConvertFromString(snapFrameToLayout);
 
                     TextLayerCollection layers = new TextLayerCollection();
                     foreach (XmlNode layOut in element.GetElementsByTagName("Layer"))
@@ -849,7 +849,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
         private bool CheckPrintImageResponse()
         {
             // If the image is ready, we don't need to do anything...
-            if (this.foreground.isImageReady(Plugins.SoldaTro.IO.QualityType.Print))
+            if (this.foreground.IsImageReady(QualityType.Print))
             {
                 return true;
             }
@@ -862,7 +862,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                 // After the timeout the request is resent as a passover, letting the server cancel
                 // a copy still queued; it repeats on every later check because the timestamp is
                 // not refreshed here.
-                if ((DateTime.Now - request.TimeStamp).TotalSeconds > (this.printConnectionHasReset ? 60 : 240))
+                if ((DateTime.Now - request.TimeStamp).TotalSeconds > (this.printConnectionHasReset ? 60 : CONSTANTS.DSConnectionSettings.TimeoutForPrintImageRequest))
                 {
                     ImagePartnerRequest communicationPackage = new ImagePartnerRequest(true, this.properties.ShowSmilyDialog, false);
                     communicationPackage.AddImageRequest(request);
@@ -914,7 +914,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
                 // A failed request stops further preview attempts until the status is reset, for
                 // example by Edit or a property change.
-                if ((this.connectionStatus != Status.ImageRequestFailed) && (!this.foreground.isImageReady(QualityType.Preview)))
+                if ((this.connectionStatus != Status.ImageRequestFailed) && (!this.foreground.IsImageReady(QualityType.Preview)))
                 {
                     // Thumbnails are rendered synchronously so the image can arrive before the
                     // thumbnail is taken.
@@ -1110,12 +1110,12 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
             }
 
             // Send batch request if the job has been changed...
-            int maxRecordCount = this.OnGetJobIndex();
+            int currentJobIndex = this.OnGetJobIndex();
             // A changed job index sends the queued foreground requests before this page adds its
             // own.
-            if (maxRecordCount != this.jobIndex)
+            if (currentJobIndex != this.jobIndex)
             {
-                this.jobIndex = maxRecordCount;
+                this.jobIndex = currentJobIndex;
                 this.SendBatchRequest();
             }
 
@@ -1288,7 +1288,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                     if (alreadyRequested)
                     {
                         // A pending preview older than 60 seconds is dropped and requested again.
-                        if ((DateTime.Now - request.TimeStamp).TotalSeconds > 60)
+                        if ((DateTime.Now - request.TimeStamp).TotalSeconds > CONSTANTS.DSConnectionSettings.TimeoutForPreviewImageRequest)
                         {
                             this.previewImageRequests.Remove(fgKey);
                             alreadyRequested = false;
@@ -1315,7 +1315,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
 
                         // Synchronous mode pumps Receive for up to 10 seconds, ending early when
                         // the image arrives or the status leaves SendingImageRequest.
-                        while ((!this.foreground.isImageReady(QualityType.Preview)) && this.connectionStatus == Status.SendingImageRequest
+                        while ((!this.foreground.IsImageReady(QualityType.Preview)) && this.connectionStatus == Status.SendingImageRequest
                             && (DateTime.Now - timeOut).TotalSeconds < 10)
                         {
                             previewConnection.Receive();
@@ -1478,21 +1478,21 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro
                             errorMessage = errorMessage.Substring(cindx + 2);
                         }
 
-                        StringBuilder _errorMessages = new StringBuilder();
+                        StringBuilder errorMessages = new StringBuilder();
                         string errorTpl = GlobalizationTool.GetLocalizedString("ErrorMissingCharacters");
                         foreach (KeyValuePair<string, List<char>> charsInSet in missingChars)
                         {
-                            _errorMessages.Append(_errorMessages.Length > 0 ? ", " : "");
+                            errorMessages.Append(errorMessages.Length > 0 ? ", " : "");
                             string chars = "";
                             foreach (char chname in charsInSet.Value)
                             {
                                 chars += chname;
                             }
-                            _errorMessages.Append(string.Format(errorTpl, "\"" + chars + "\"", charsInSet.Key));
+                            errorMessages.Append(string.Format(errorTpl, "\"" + chars + "\"", charsInSet.Key));
                         }
 
                         // If no entry parsed, the message ends up empty.
-                        errorMessage = _errorMessages.ToString();
+                        errorMessage = errorMessages.ToString();
                     }
                     break;
                 case 101:

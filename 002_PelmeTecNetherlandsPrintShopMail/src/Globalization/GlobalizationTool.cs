@@ -11,14 +11,14 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Globalization {
 			string result = null;
 			// GLOBALS.LanguageCode must match a resource name such as "es-ES"; if it does not,
 			// lookup falls back to en-US, then to the key itself.
-			string baseName = "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages."+GLOBALS.LanguageCode;
+			string baseName = CONSTANTS.Properties.LanguageNamespace+"."+GLOBALS.LanguageCode;
 			ResourceManager resources = null;
 			List<string> resourceNames = new List<string>(assembly.GetManifestResourceNames());
 			if (resourceNames.Contains(baseName+".resources") == true) {
 				resources = new ResourceManager(baseName, assembly);
 			} else {
 				resources = new ResourceManager(baseName, assembly);
-				baseName = "PelmeTec.Netherlands.PrintShopMail60.Plugins.DirectSmile.Resources.Languages."+"en-US";
+				baseName = CONSTANTS.Properties.LanguageNamespace+"."+CONSTANTS.Properties.DefaultLanguage;
 				if (resourceNames.Contains(baseName+".resources") == true) {
 					resources = new ResourceManager(baseName, assembly);
 				} else {
@@ -31,7 +31,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Globalization {
 				if (resources == null) {
 					throw new Exception("Undefined resource");
 				}
-				result = (string)resources.GetString(name);
+				result = resources.GetString(name);
 				if (result == null) {
 					throw new Exception("Undefined resource value");
 				}

@@ -22,7 +22,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 		}
 
 		/// <summary>
-		/// Example: alias "a\b", text "Hi", quality lo gives "a_b-&lt;guid&gt;-lo"; the same text
+		/// Example: alias "a\b", text "Hi", quality Preview gives "a_b-&lt;guid&gt;-lo"; the same text
 		/// maps to the same GUID for the process lifetime.
 		/// </summary>
 		internal static string CreateKey(string imageSetAlias, string personalizedText, QualityType quality) {
@@ -37,7 +37,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 				key += lutKey+"-";
 			}
 			// Any quality other than Preview maps to "hi".
-			key += (int)quality == (int)(QualityType.Preview) ? "lo" : "hi";
+			key += quality == QualityType.Preview ? "lo" : "hi";
 			return key;
 		}
 
@@ -101,13 +101,13 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 					byte[] segmentLengthBytes = br.ReadBytes(2);
 					// Segment length is big-endian and counts its own two bytes, hence the minus 2
 					// below; 14 is the smallest length that reaches the density fields.
-					ushort apd0SegmentLength = (ushort)((segmentLengthBytes[0] << 8) + segmentLengthBytes[1]);
-					if (apd0SegmentLength < 14) {
+					ushort app0SegmentLength = (ushort)((segmentLengthBytes[0] << 8) + segmentLengthBytes[1]);
+					if (app0SegmentLength < 14) {
 						throw new Exception("Invalid JPEG structure; invalid length of APP0 data");
 					}
 
-					byte[] apd0Segment = br.ReadBytes((int)apd0SegmentLength - 2);
-					if (marker[1] == 0xE0 && apd0SegmentLength >= 14) {
+					byte[] app0Segment = br.ReadBytes(app0SegmentLength - 2);
+					if (marker[1] == 0xE0 && app0SegmentLength >= 14) {
 						// 0       5       JFIF\0  zero-terminated string: "JFIF" 
 						// 5       1       major   major JFIF version number 
 						// 6       1       minor   minor JFIF version number 
@@ -116,17 +116,17 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 						// 10      2       Ydens 	vertical pixel density 
 						// 12      1       Xthumb	thumbnail horizontal pixel count 
 						// 13      1       Ythumb	thumbnail vertical pixel count 
-						if (apd0Segment[0] != 0x4A || apd0Segment[1] != 0x46 || apd0Segment[2] != 0x49 || apd0Segment[3] != 0x46) {
+						if (app0Segment[0] != 0x4A || app0Segment[1] != 0x46 || app0Segment[2] != 0x49 || app0Segment[3] != 0x46) {
 							throw new Exception("Invalid JPEG structure; missing JFIF text");
 						}
-						byte units = apd0Segment[7];
+						byte units = app0Segment[7];
 						// Units 0 (aspect ratio only) is rejected so the caller decodes the image
 						// instead.
 						if (units != 1 && units != 2) {
 							throw new Exception("Invalid unit");
 						}
-						imageResX = (apd0Segment[8] << 8) + apd0Segment[9];
-						imageResY = (apd0Segment[10] << 8) + apd0Segment[11];
+						imageResX = (app0Segment[8] << 8) + app0Segment[9];
+						imageResY = (app0Segment[10] << 8) + app0Segment[11];
 						if (units == 2) {
 							// Units 2 is dots per centimetre; for example 118 dpcm becomes 299.72
 							// dpi.
@@ -150,7 +150,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 				try {
 					// Files older than 60 minutes count as stale: they are deleted and treated as
 					// missing.
-					if ((DateTime.Now - file.LastWriteTime).TotalMinutes < 60.0) {
+					if ((DateTime.Now - file.LastWriteTime).TotalMinutes < CONSTANTS.ImageFileCacheExpirationInMins) {
 						return file.FullName;
 					}
 					file.Delete();
@@ -200,7 +200,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 				xml.Load(CreateXmlFileName(key));
 				XmlElement root = xml.DocumentElement;
 				if (root.Name == "ImageCacheEntry") {
-					XmlElement offsetElement = (XmlElement)root["Offset"];
+					XmlElement offsetElement = root["Offset"];
 					offset.X = int.Parse(offsetElement.GetAttribute("X"));
 					offset.Y = int.Parse(offsetElement.GetAttribute("Y"));
 				}
@@ -224,10 +224,10 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 			FileInfo[] files = dir.GetFiles();
 			try {
 				foreach (FileInfo fi in files) {
-					TimeSpan ft = DateTime.Now - fi.LastWriteTime;
+					TimeSpan fileAge = DateTime.Now - fi.LastWriteTime;
 					// Cleanup removes files older than 120 minutes, twice the age at which
 					// GetImageFileName stops serving them.
-					if (ft.TotalMinutes > 120.0) {
+					if (fileAge.TotalMinutes > 120.0) {
 						try {
 							fi.Delete();
 							fi.Refresh();

@@ -14,10 +14,10 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net {
 
 	internal class PartnerResponse : ResponsePacket {
 
-		WelmeTro.DSXML dsXml;
+		DSXML dsXml;
 		XmlDocument xmldoc;
 
-		internal PartnerResponse(WelmeTro.DSXML xml)
+		internal PartnerResponse(DSXML xml)
 			: base() {
 			dsXml = xml;
 			xmldoc = new XmlDocument();
@@ -29,7 +29,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Net {
 			xmldoc.LoadXml(xml.xml);
 		}
 
-		internal WelmeTro.DSXML DsXml {
+		internal DSXML DsXml {
 			get {
 				return dsXml;
 			}
