@@ -343,7 +343,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 			try {
 				int value = int.Parse(textPort.Text);
 				// Valid ports are 1 to 65535.
-				if (value < 1 || value > 65535) {
+				if (value < 1 || value > IPEndPoint.MaxPort) {
 					result = false;
 				}
 			} catch (Exception) {
@@ -539,9 +539,9 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
 			// tile. For example, a 164x72 preview has scales 0.5 and 1.0, so it uses 0.5 and
 			// becomes 82x36, centred at (5, 28).
 			RectangleF imageRect = new RectangleF(5, 10, thumbImage.Width - 10, thumbImage.Height - 20);
-			float heightPerWidth = imageRect.Width / preview.Width;
-			float widthPerHeight = imageRect.Height / preview.Height;
-			SizeF thumbnailSize = new SizeF(Math.Min(heightPerWidth, widthPerHeight) * preview.Width, Math.Min(heightPerWidth, widthPerHeight) * preview.Height);
+			float widthScale = imageRect.Width / preview.Width;
+			float heightScale = imageRect.Height / preview.Height;
+			SizeF thumbnailSize = new SizeF(Math.Min(widthScale, heightScale) * preview.Width, Math.Min(widthScale, heightScale) * preview.Height);
 			PointF offset = new PointF((imageRect.Width - thumbnailSize.Width) / 2, (imageRect.Height - thumbnailSize.Height) / 2);
 			Graphics g = Graphics.FromImage(thumbImage);
 			g.DrawImage(preview, offset.X + imageRect.X, offset.Y + imageRect.Y, thumbnailSize.Width, thumbnailSize.Height);
@@ -593,7 +593,7 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.Design
         #endregion
 
 
-        #region CellPrinter events
+        #region Browsing events
 
         private void listView_DoubleClick(object sender, EventArgs e)
 		{
