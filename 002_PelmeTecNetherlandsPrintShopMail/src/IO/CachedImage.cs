@@ -225,9 +225,9 @@ namespace PelmeTec.Netherlands.PrintShopMail60.Plugins.SoldaTro.IO {
 			try {
 				foreach (FileInfo fi in files) {
 					TimeSpan fileAge = DateTime.Now - fi.LastWriteTime;
-					// Cleanup removes files older than 120 minutes, twice the age at which
+					// Cleanup removes files older than twice the age (120 minutes) at which
 					// GetImageFileName stops serving them.
-					if (fileAge.TotalMinutes > 120.0) {
+					if (fileAge.TotalMinutes > 2 * CONSTANTS.ImageFileCacheExpirationInMins) {
 						try {
 							fi.Delete();
 							fi.Refresh();
